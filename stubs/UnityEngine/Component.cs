@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.Component (Unity engine): a part of a GameObject; forwards lookups to its GameObject.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+
+        public GameObject gameObject => go;
+
+        public Transform transform => go?.transform;
+
+        public override string name
+        {
+            get => go?.name;
+            set
+            {
+                if (go != null) go.name = value;
+            }
+        }
+
+        public string tag
+        {
+            get => go?.tag;
+            set => go.tag = value;
+        }
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+
+        public Component GetComponent(Type type) => go.GetComponent(type);
+
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+
+        public bool CompareTag(string tag) => go.tag == tag;
+
+        public void SendMessage(string methodName) => go.SendMessage(methodName, null, false);
+
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value, true);
+    }
+}

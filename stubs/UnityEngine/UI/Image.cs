@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.UI.Image (Unity UI): shows a sprite; fill amount and native size as in Unity.
+namespace UnityEngine.UI
+{
+    public class Image : Graphic
+    {
+        private float fill = 1f;
+
+        public Sprite sprite { get; set; }
+
+        public float fillAmount
+        {
+            get => fill;
+            set => fill = Mathf.Clamp01(value);
+        }
+
+        // The rect takes the sprite's pixel size (reference pixels per unit 100, like a default canvas).
+        public void SetNativeSize()
+        {
+            if (sprite == null) return;
+            RectTransform rt = rectTransform;
+            if (rt == null) return;
+            float scale = 100f / sprite.pixelsPerUnit;
+            rt.sizeDelta = new Vector2(sprite.rect.width * scale, sprite.rect.height * scale);
+        }
+    }
+}
