@@ -178,7 +178,7 @@ public class Attack90004 : PlayerAttackBase
             {
                 if (player.isEnemy)
                 {
-                    if (hit.gameObject.CompareTag("Soldier"))
+                    if (hit.gameObject.CompareTag("Monster"))
                     {
                         SoldierBase soldierBase = hit.gameObject.GetComponent<SoldierBase>();
                         if (soldierBase != null)
@@ -187,7 +187,7 @@ public class Attack90004 : PlayerAttackBase
                 }
                 else 
                 {
-                    if (hit.gameObject.CompareTag("Monster"))
+                    if (hit.gameObject.CompareTag("Soldier"))
                     {
                         SoldierBase soldierBase = hit.gameObject.GetComponent<SoldierBase>();
 

@@ -159,7 +159,7 @@ public class Attack90007 : PlayerAttackBase
         base.Skill3();
         SoundManager.Play("90007Skill3SFX");
         var effectSkin = PoolManager.instance.ReuseObject(skill3Prefab, player.selfTransform.position, Quaternion.identity);
-        Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)player.centerPivot.position, player.lookRange, selfLayerMask);
+        Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)player.centerPivot.position, player.lookRange, player.selfLayerMask);
         foreach (Collider2D hit in hits)
         {
             if (hit && hit.gameObject.GetComponent<SoldierBase>() != null && !hit.gameObject.GetComponent<SoldierBase>().isTower)

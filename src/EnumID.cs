@@ -169,4 +169,20 @@ public class EnumID
         ID_90006 = 90006,
         ID_90007 = 90007
     }
+
+    /// <summary>
+    /// Indices into GameStatic.HeroPrefs, whose heroes follow PlayerID order.
+    /// </summary>
+    public enum HeroID
+    {
+        DRAGON = 6
+    }
+
+    /// <summary>
+    /// Rune types, the values of SeedPrefs.type.
+    /// </summary>
+    public enum SeedID
+    {
+        ATK = 0, ARMOR = 1, HP = 2
+    }
 }

@@ -101,4 +101,10 @@ public class EventManager : MonoBehaviour
             thisEvent.Invoke(eventParam);
         }
     }
+
+    // Two values reach the listener together as EventParam.data = object[] { param, param2 }.
+    public static void TriggerEvent (object key, object param, object param2)
+    {
+        TriggerEvent(key, new object[] { param, param2 });
+    }
 }

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Utils;
 
 public class PlayerController : SoldierBase
 {
@@ -1957,6 +1956,7 @@ public class PlayerController : SoldierBase
             navAgent.lookAheadDistance /= 1.5f;
             navAgent.maxSpeed = moveSpeed;
             atkSpeed *= 1.5f;
+            ctSpeedUp = null;
             if (objSpeedUp != null)
             {
                 objSpeedUp.GetComponent<IReusable>().Destroy();
@@ -2003,6 +2003,7 @@ public class PlayerController : SoldierBase
         {
             atkMin /= 2;
             atkMax /= 2;
+            ctWrath = null;
             if (objWrath != null)
             {
                 objWrath.GetComponent<IReusable>().Destroy();
@@ -2016,7 +2017,7 @@ public class PlayerController : SoldierBase
         if (isDead || ctRecoverHp2 != null) return;
         isRecoverHp = true;
 
-        ctRecoverHp2 = this.StartCoroutine(CoroutineUtils.WaitSeconds(10, () => { isRecoverHp = false; }));
+        ctRecoverHp2 = this.StartCoroutine(CoroutineUtils.WaitSeconds(10, () => { isRecoverHp = false; ctRecoverHp2 = null; }));
     }
 
     public void IncreaseDefense()
@@ -2160,7 +2161,7 @@ public class PlayerController : SoldierBase
 
             if (ctRecoverHp != null)
             {
-                StopCoroutine(ctRecoverHp);
+                ctRecoverHp = null;
             }
         }));
     }

@@ -250,6 +250,7 @@ public class SceneWidget : MonoBehaviour
                     GameStatic.DailyAchievementPrefs[j].earned = 0;
                     GameStatic.DailyAchievementPrefs[j].locked = 0;
                 }
+                GameStatic.TrackingDailySoldierCalled = GameStatic.TrackingDailyUsedItemMap = GameStatic.TrackingDailyUsedSkillMap = GameStatic.TrackingDailyVideoWatched = GameStatic.TrackingDailyWined = GameStatic.TrackingEnemiesDailyDestroyed = 0;
                 GameStatic.DayViking = time.Day;
                 PlayerPrefs.SetInt("DayViking", GameStatic.DayViking);
             }

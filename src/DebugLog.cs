@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class DebugLog
+{
+    public static void Error(string message)
+    {
+        Debug.LogError(message);
+    }
+}

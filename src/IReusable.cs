@@ -1,0 +1,6 @@
+public interface IReusable
+{
+    void OnObjectReuse();
+
+    void Destroy();
+}
