@@ -29,7 +29,7 @@ public class BaseAchievement
         RewardValue = rewardValue;
     }
 
-    private AchievementPrefs Prefs
+    protected virtual AchievementPrefs Prefs
     {
         get { return GameStatic.AchievementPrefs[Id]; }
     }
@@ -44,12 +44,20 @@ public class BaseAchievement
         return Mathf.Clamp01((float)counter() / goal);
     }
 
-    public bool Locked()
+    /// <summary>
+    /// Measures the counter again and marks the quest complete once it reaches the goal.
+    /// </summary>
+    public void Update()
     {
         if (counter() >= goal)
         {
             Prefs.locked = 1;
         }
+    }
+
+    public bool Locked()
+    {
+        Update();
         return Prefs.locked == 1;
     }
 

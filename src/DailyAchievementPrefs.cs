@@ -5,8 +5,6 @@ using System;
 /// cleared when a new day starts.
 /// </summary>
 [Serializable]
-public class DailyAchievementPrefs
+public class DailyAchievementPrefs : AchievementPrefs
 {
-    public int earned;
-    public int locked;
 }
