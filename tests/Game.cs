@@ -1,9 +1,12 @@
 // Test helper: a fresh game per test, as a new launch on a new device, with the host's scene builders and
 // the game's server stand-in on a loopback port.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -22,16 +25,72 @@ public static class Game
         EngineHost.Reset();
         if (!keepSave)
         {
-            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "program-tests-prefs.json"));
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "program-tests-prefs-" + Environment.ProcessId + ".json"));
             PlayerPrefs.DeleteAll();
         }
         PlayerPrefs.Reload();
-        typeof(GameStatic).TypeInitializer.Invoke(null, null);
+        ResetStatics();
         UnityEngine.Random.InitState(1);
         Scenes.Register();
         Commands commands = new Commands();
         commands.Boot(TextWriter.Null);
         return commands;
+    }
+
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    /// <summary>The game's static fields (GameStatic, singletons, login state) as a new process has them.</summary>
+    static void ResetStatics()
+    {
+        if (initialStatics == null)
+        {
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (Type type in typeof(GameStatic).Assembly.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition)
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                    {
+                        initialStatics[f] = Clone(f.GetValue(null));
+                    }
+                }
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> field in initialStatics)
+        {
+            field.Key.SetValue(null, Clone(field.Value));
+        }
+    }
+
+    static object Clone(object value)
+    {
+        if (value == null || value is string || value.GetType().IsValueType || value is Delegate || value is UnityEngine.Object)
+        {
+            return value;
+        }
+        if (value is Array array)
+        {
+            Array copy = (Array)array.Clone();
+            for (int i = 0; i < copy.Length; i++)
+            {
+                copy.SetValue(Clone(array.GetValue(i)), i);
+            }
+            return copy;
+        }
+        if (value is IList list)
+        {
+            IList copy = (IList)Activator.CreateInstance(value.GetType());
+            foreach (object item in list)
+            {
+                copy.Add(Clone(item));
+            }
+            return copy;
+        }
+        return typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(value, null);
     }
 
     /// <summary>Runs host commands and returns what they printed.</summary>
