@@ -15,6 +15,7 @@ public class DestroyGameObject : MonoBehaviour, IReusable
     /// </summary>
     public void OnObjectReuse()
     {
+        CancelInvoke("Destroy");
         Invoke("Destroy", delay);
     }
 }

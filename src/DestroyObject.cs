@@ -13,6 +13,7 @@ public class DestroyObject : MonoBehaviour, IReusable
     {
         // Each reuse schedules deactivation after delay seconds; the object is deactivated, not
         // destroyed.
+        CancelInvoke("Destroy");
         Invoke("Destroy", delay);
     }
 }

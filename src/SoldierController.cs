@@ -255,7 +255,7 @@ public class SoldierController : SoldierBase
                 case (int)EnumID.SeedID.ATK:
                     // Seed bonuses apply after the base stats in both branches. An ATK seed of
                     // level 5 adds 10 to atk, atkMin and atkMax, and an HP seed of level 5 adds
-                    // 120 to hp.
+                    // 120 to hp and current hp.
                     atk += seedPref.level * 2;
                     atkMin += seedPref.level * 2;
                     atkMax += seedPref.level * 2;
@@ -264,7 +264,7 @@ public class SoldierController : SoldierBase
                     armor += seedPref.level;
                     break;
                 case (int)EnumID.SeedID.HP:
-                    hp += seedPref.level * 24;
+                    currentHp = hp += seedPref.level * 24;
                     break;
             }
         }
@@ -2271,8 +2271,8 @@ public class SoldierController : SoldierBase
                 gameManager.listPVPEnemy.Add(gameObject);
             } else
             {
-                gameManager.listPVPEnemy.Remove(gameObject);
-                gameManager.listPVPPlayer.Add(gameObject);
+                gameManager.listPVPPlayer.Remove(gameObject);
+                gameManager.listPVPEnemy.Add(gameObject);
             }
         }
         else
@@ -2290,8 +2290,8 @@ public class SoldierController : SoldierBase
             }
             else
             {
-                gameManager.listPVPPlayer.Remove(gameObject);
-                gameManager.listPVPEnemy.Add(gameObject);
+                gameManager.listPVPEnemy.Remove(gameObject);
+                gameManager.listPVPPlayer.Add(gameObject);
             }
         }
     }
