@@ -27,7 +27,9 @@ public static partial class Scenes
             Act("atk1", "EventAttack"), Act("atk2", "EventAttack"), Act("atk3", "EventAttack"),
             Act("skill1", "EventSkill", 0.8f), Act("skill2", "EventSkill", 0.8f), Act("skill3", "EventSkill", 0.8f), Act("skill4", "EventSkill", 0.8f),
             Clip("dead", 1f, false, (0.9f, "DeadEventComplete")),
-            Clip("dead_1", 1f, false, (0f, "OnAnimationStart"), (0.9f, "OnAnimationEnd")));
+            // dead_1 is the 90007 dragon's way back (Attack90007.Skill4 after 30 s): it ends the form through
+            // AnimationTransition and sends no OnAnimationEnd, which in dead_1 would call DeadEventComplete.
+            Clip("dead_1", 1f, false, (0f, "AnimationTransition")));
     }
 
     /// <summary>A soldier's clips (each attack clip calls its Trigger* event); the dead clip ends with EventDeadComplete(pooled ? 0 : 1).</summary>
@@ -106,6 +108,11 @@ public static partial class Scenes
         Pooled<Skill3__90006>("Skill3_90006");
         Pooled<Controller91006>("Skill4_90006");
         Pooled<Skill1__90007>("Skill1_90007");
+        // Outside PVP these skill objects keep their prefab mask (Attack90006/90007 overwrite it only in PVP).
+        Set(Prefabs["Skill2_90006"].GetComponent<Controller__90006_2>(), "targetLayerMask", Mask("Monster_Layer"));
+        Set(Prefabs["Skill3_90006"].GetComponent<Skill3__90006>(), "targetLayerMask", Mask("Monster_Layer"));
+        Set(Prefabs["Skill4_90006"].GetComponent<Controller91006>(), "targetLayerMask", Mask("Monster_Layer"));
+        Set(Prefabs["Skill1_90007"].GetComponent<Skill1__90007>(), "targetLayerMask", Mask("Monster_Layer"));
         Effect("Skill3_90007", 20f);
         Pooled<Arrow__90002>("Arrow90002");
         Pooled<SoldierBullet>("SoldierBullet");
@@ -121,6 +128,10 @@ public static partial class Scenes
         Set(Prefabs["BulletLauncher"].GetComponent<BulletLauncher>(), "animator", Prefabs["BulletLauncher"].GetComponent<Animator>(),
             "rigid", Prefabs["BulletLauncher"].AddComponent<Rigidbody2D>(), "boxCollider", Prefabs["BulletLauncher"].GetComponent<BoxCollider2D>());
         Set(Prefabs["MonsterBullet"].GetComponent<MonsterBullet>(), "_anim", Prefabs["MonsterBullet"].GetComponent<Animator>());
+        Set(Prefabs["LightBullet"].GetComponent<LightBullet>(), "animator", Prefabs["LightBullet"].GetComponent<Animator>());
+        // The tower's bullet hits soldiers (TowerB2Bullet keeps only Soldier tags) and leaves an explosion.
+        Set(Prefabs["TowerB2Bullet"].GetComponent<TowerB2Bullet>(), "shadow", Go("Shadow", Prefabs["TowerB2Bullet"]).transform,
+            "effectBoom", Prefabs["Explosive"], "targetLayerMask", Mask("Soldier_Layer"));
 
         // The wolf Attack90004's second skill summons: a pooled soldier.
         GameObject wolf = Prefab("Wolf90004");
@@ -216,10 +227,10 @@ public static partial class Scenes
         return hero;
     }
 
-    static GameObject Camp(string name, float x, string layer)
+    static GameObject Camp(string name, string tag, float x, string layer, GameObject parent)
     {
-        GameObject camp = Go(name, null, x, 0);
-        Unit(camp, name, layer, new Vector2(1.5f, 3f));
+        GameObject camp = Go(name, parent, x, 0);
+        Unit(camp, tag, layer, new Vector2(1.5f, 3f));
         return camp;
     }
 
@@ -244,8 +255,15 @@ public static partial class Scenes
     static void BuildBattle()
     {
         var (manager, canvas) = Battlefield();
-        GameObject campA = Camp("CampA", -8f, "Soldier_Layer");
-        GameObject campB = Camp("CampB", 8f, "Monster_Layer");
+        // MonsterBullet takes a camp's health from the parent of the CampA/CampB-tagged collider. Camp A's tagged
+        // collider is a child of the object carrying its health; camp B keeps its health on the tagged object (the
+        // other bullets, the soldiers and taps use it there) and sits under a plain base.
+        GameObject campA = Go("CampA", null, -8f, 0f);
+        campA.layer = Layer("Soldier_Layer");
+        Add<BossController>(campA, "hp", 5000f, "armor", 20f, "isTower", true);
+        Add<BossHealth>(campA, "canvasHealth", Go("CampAHealth", campA, -8, 2), "imgFill", Img("CampAHealthFill", campA, -8, 2));
+        Camp("CampAGate", "CampA", -8f, "Soldier_Layer", campA);
+        GameObject campB = Camp("CampB", "CampB", 8f, "Monster_Layer", Go("CampBBase", null, 8f, 0f));
         Add<BossController>(campB, "hp", 5000f, "armor", 20f, "isTower", true);
         Add<BossHealth>(campB, "canvasHealth", Go("CampBHealth", campB, 8, 2), "imgFill", Img("CampBHealthFill", campB, 8, 2));
         manager._campB = campB;

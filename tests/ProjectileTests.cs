@@ -109,7 +109,6 @@ public class ProjectileTests
         Game.Find("Soldier51002").transform.position = at;
         LightBullet bullet = Shot<LightBullet>("LightBullet", 105);
         bullet._soldier = Game.Find("Soldier51001").GetComponent<SoldierController>();
-        Scenes.Set(bullet, "animator", bullet.GetComponent<Animator>());
         bullet.LinearLaunch(Vector3.zero, at, 20);
         game.Run("wait 0.4");
         Assert.Equal(new[] { 184f, 284f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
@@ -156,7 +155,6 @@ public class ProjectileTests
         Commands game = Game.Start();
         game.Run("scene battle");
         TowerB2Bullet bullet = Shot<TowerB2Bullet>("TowerB2Bullet", 116);
-        Scenes.Set(bullet, "targetLayerMask", (LayerMask)Mask("Soldier_Layer"), "effectBoom", Scenes.Prefabs["Explosive"]);
         bullet.LinearLaunch(new Vector3(-7, 3, 0), new Vector3(-7, 0, 0), 20);
         game.Run("wait 0.3");
         Assert.Equal(1317f, Hp("Soldier51002"), 2);
