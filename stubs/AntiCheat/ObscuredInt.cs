@@ -33,16 +33,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return value.Value;
         }
 
-        public static ObscuredInt operator ++(ObscuredInt value)
-        {
-            return new ObscuredInt(value.Value + 1);
-        }
-
-        public static ObscuredInt operator --(ObscuredInt value)
-        {
-            return new ObscuredInt(value.Value - 1);
-        }
-
         public bool Equals(ObscuredInt other)
         {
             return Value == other.Value;

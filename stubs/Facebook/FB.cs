@@ -8,11 +8,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult
     {
-        AccessToken AccessToken { get; }
-
-        bool Cancelled { get; }
-
-        string Error { get; }
     }
 
     public class AccessToken
@@ -44,25 +39,11 @@ namespace Facebook.Unity
             string account = Environment.GetEnvironmentVariable("FACEBOOK_USER");
             AccessToken token = string.IsNullOrEmpty(account) ? null : new AccessToken(account);
             AccessToken.SetCurrent(token);
-            callback?.Invoke(new LoginResult(token));
+            callback?.Invoke(new LoginResult());
         }
 
         private sealed class LoginResult : ILoginResult
         {
-            public LoginResult(AccessToken token)
-            {
-                AccessToken = token;
-                Cancelled = token == null;
-            }
-
-            public AccessToken AccessToken { get; private set; }
-
-            public bool Cancelled { get; private set; }
-
-            public string Error
-            {
-                get { return null; }
-            }
         }
     }
 }

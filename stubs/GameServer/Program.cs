@@ -17,7 +17,6 @@ namespace GameServer
         private sealed class User
         {
             public string Data;
-            public string Version;
             public string PvpData;
             public bool Blocked;
             public Dictionary<string, string> Profile;
@@ -150,13 +149,11 @@ namespace GameServer
             if (f.ContainsKey("CreateUserData") || f.ContainsKey("SetUserData"))
             {
                 user.Data = Get(f, "DataJson");
-                user.Version = Get(f, "VersionData");
                 return "1";
             }
             if (f.ContainsKey("SetUserDataPVP"))
             {
                 user.PvpData = Get(f, "DataJson");
-                user.Version = Get(f, "VersionData");
                 return "1";
             }
             if (f.ContainsKey("BlockUser"))

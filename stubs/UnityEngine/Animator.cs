@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): bool/trigger/float parameters drive states described by an
+// Stand-in for UnityEngine.Animator (Unity engine): bool and trigger parameters drive states described by an
 // AnimatorController the host supplies; clips last length/speed seconds and send their animation events to the
 // object's components. Advanced by EngineHost.Step after Updates, coroutines and Invokes, before LateUpdate.
 using System;
@@ -40,16 +40,13 @@ namespace UnityEngine
     {
         private readonly string stateName;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
+        internal AnimatorStateInfo(string name, float normalizedTime)
         {
             stateName = name;
             this.normalizedTime = normalizedTime;
-            this.length = length;
         }
 
         public float normalizedTime { get; }
-
-        public float length { get; }
 
         public bool IsName(string name) => stateName != null && stateName == name;
     }
@@ -58,7 +55,6 @@ namespace UnityEngine
     {
         public AnimatorController controller;
         [NonSerialized] private Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] private Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] private Dictionary<int, float> weights = new Dictionary<int, float>();
         [NonSerialized] private List<string> triggers = new List<string>();
         [NonSerialized] private AnimatorClip state;
@@ -98,13 +94,9 @@ namespace UnityEngine
             if (!triggers.Contains(name)) triggers.Add(name);
         }
 
-        public void ResetTrigger(string name) => triggers.Remove(name);
-
         public void SetBool(string name, bool value) => bools[name] = value;
 
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
-
-        public void SetFloat(string name, float value) => floats[name] = value;
 
         public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
 
@@ -112,14 +104,12 @@ namespace UnityEngine
         {
             if (state == null && controller != null) Enter(controller.entryState);
             if (state == null) return default;
-            float length = Math.Max(state.length, 1e-4f);
-            return new AnimatorStateInfo(state.name, loops + clipTime / length, length / Math.Max(Math.Abs(speed), 1e-4f));
+            return new AnimatorStateInfo(state.name, loops + clipTime / Math.Max(state.length, 1e-4f));
         }
 
         private void OnDisable()
         {
             bools.Clear();
-            floats.Clear();
             triggers.Clear();
             state = null;
         }

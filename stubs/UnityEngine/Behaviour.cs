@@ -19,7 +19,5 @@ namespace UnityEngine
                 EngineHost.Sync(this);
             }
         }
-
-        public bool isActiveAndEnabled => live;
     }
 }

@@ -21,15 +21,6 @@ namespace UnityEngine
             set => extents = value * 0.5f;
         }
 
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
-
         public override string ToString() => "Center: " + center + ", Extents: " + extents;
     }
 }

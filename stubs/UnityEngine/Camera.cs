@@ -31,12 +31,6 @@ namespace UnityEngine
                 c.y + (position.y / EngineHost.screenHeight * 2f - 1f) * h, c.z + position.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * EngineHost.screenWidth, v.y * EngineHost.screenHeight, v.z);
-        }
-
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 c = transform.position;

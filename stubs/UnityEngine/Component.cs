@@ -28,18 +28,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
-
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-
         public bool CompareTag(string tag) => go.tag == tag;
-
-        public void SendMessage(string methodName) => go.SendMessage(methodName, null, false);
-
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value, true);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug and UnityEngine.Gizmos (Unity engine): logs go to the console; ray, line and
+// Stand-in for UnityEngine.Debug and UnityEngine.Gizmos (Unity engine): logs go to the console; ray and
 // gizmo drawing only shows in Unity's editor, so it draws nothing here.
 using System;
 
@@ -9,20 +9,14 @@ namespace UnityEngine
         private static string Text(object message) => message == null ? "Null" : message.ToString();
 
         public static void Log(object message) => Console.WriteLine(Text(message));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + Text(message));
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + Text(message));
         public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
 
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
-
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         private static readonly List<GameObject> live = new List<GameObject>();
         private static readonly List<Object> pendingDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -30,7 +29,6 @@ namespace UnityEngine
         private static bool inStep;
         private static bool loading;
         private static string pendingScene;
-        private static LoadSceneMode pendingMode;
         internal static string activeScene = "";
         internal static int screenWidth = 1280;
         internal static int screenHeight = 720;
@@ -89,7 +87,7 @@ namespace UnityEngine
             {
                 inStep = false;
             }
-            if (pendingScene != null) LoadScene(null, LoadSceneMode.Single);
+            if (pendingScene != null) LoadScene(null);
         }
 
         public static void RegisterLayer(int index, string name) => layers[index] = name;
@@ -125,7 +123,6 @@ namespace UnityEngine
             }
             live.Clear();
             pendingDestroy.Clear();
-            timedDestroy.Clear();
             coroutines.Clear();
             invokes.Clear();
             scenes.Clear();
@@ -310,9 +307,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
             invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Exists(e => e.owner == (object)owner && e.method == method);
-
         private static void RunInvokes()
         {
             List<InvokeEntry> due = invokes.FindAll(e => e.at <= Time.time);
@@ -324,21 +318,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (Object.IsNull(obj)) return;
-            if (t <= 0f) pendingDestroy.Add(obj);
-            else timedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+            if (!Object.IsNull(obj)) pendingDestroy.Add(obj);
         }
 
         private static void FlushDestroys()
         {
-            for (int i = 0; i < timedDestroy.Count; i++)
-            {
-                if (timedDestroy[i].Value > Time.time) continue;
-                pendingDestroy.Add(timedDestroy[i].Key);
-                timedDestroy.RemoveAt(i--);
-            }
             while (pendingDestroy.Count > 0)
             {
                 Object[] batch = pendingDestroy.ToArray();
@@ -424,12 +410,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void LoadScene(string name, LoadSceneMode mode)
+        internal static void LoadScene(string name)
         {
             if (name != null)
             {
                 pendingScene = name;
-                pendingMode = mode;
             }
             if (inStep || loading) return;
             loading = true;
@@ -439,7 +424,7 @@ namespace UnityEngine
                 {
                     string next = pendingScene;
                     pendingScene = null;
-                    LoadNow(next, pendingMode);
+                    LoadNow(next);
                 }
             }
             finally
@@ -448,21 +433,18 @@ namespace UnityEngine
             }
         }
 
-        private static void LoadNow(string name, LoadSceneMode mode)
+        private static void LoadNow(string name)
         {
             if (!scenes.TryGetValue(name, out Action build))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
             }
-            if (mode == LoadSceneMode.Single)
+            foreach (GameObject go in LiveSnapshot())
             {
-                foreach (GameObject go in LiveSnapshot())
-                {
-                    if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
-                }
-                activeScene = name;
+                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
             }
+            activeScene = name;
             deferDepth++;
             try
             {
@@ -482,7 +464,7 @@ namespace UnityEngine
                     }
                 }
             }
-            SceneManager.RaiseLoaded(new Scene(name), mode);
+            SceneManager.RaiseLoaded(new Scene(name), LoadSceneMode.Single);
         }
     }
 }

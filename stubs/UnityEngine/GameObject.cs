@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public Transform transform => transformField;
 
-        public GameObject gameObject => this;
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
@@ -108,26 +106,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(this, includeInactive, list);
-            return list.ToArray();
-        }
-
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-        {
-            if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) return;
-            list.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transformField.children) Collect(child.gameObject, includeInactive, list);
-        }
-
         public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject FindWithTag(string tag)
@@ -138,10 +116,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, false);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true);
 
         internal void SendMessage(string methodName, object value, bool hasValue)
         {

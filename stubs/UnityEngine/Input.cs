@@ -1,12 +1,10 @@
 // Stand-in for UnityEngine.Input (Unity engine): the mouse the host sets with EngineHost.SetMouse; button 0 only,
-// Down/Up true for the one frame the state changed; no touches.
+// Down/Up true for the one frame the state changed.
 namespace UnityEngine
 {
     public static class Input
     {
         public static Vector3 mousePosition => EngineHost.mousePosition;
-
-        public static int touchCount => 0;
 
         public static bool GetMouseButton(int button) => button == 0 && EngineHost.mouseHeld;
 

@@ -42,12 +42,6 @@ namespace UnityEngine
             return target;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (!string.IsNullOrWhiteSpace(json)) Overwrite(json, objectToOverwrite);
-        }
-
         private static void Overwrite(string json, object target)
         {
             JsonDocument doc;

@@ -6,12 +6,6 @@ namespace UnityEngine
     {
         private int mask;
 
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
@@ -24,8 +18,6 @@ namespace UnityEngine
             }
             return -1;
         }
-
-        public static string LayerToName(int layer) => EngineHost.layers.TryGetValue(layer, out string n) ? n : "";
 
         public static int GetMask(params string[] layerNames)
         {

@@ -25,8 +25,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value != null);
@@ -54,10 +52,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
 
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-
         public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
     }
 }

@@ -40,24 +40,12 @@ namespace UnityEngine
 
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
-        public static Object Instantiate(Object original) => Clone(original, false, default, default, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Clone(original, true, position, rotation, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, false, default, default, parent);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, default, default, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Clone(original, true, position, rotation, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Clone(original, false, default, default, parent);
-
-        public static void Destroy(Object obj) => EngineHost.ScheduleDestroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t) => EngineHost.ScheduleDestroy(obj, t);
+        public static void Destroy(Object obj) => EngineHost.ScheduleDestroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -30,14 +30,8 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) =>
             Colliders(layerMask).FindAll(c => c.OverlapsCircle(point, radius)).ToArray();
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircle(point, radius, DefaultRaycastLayers);
-
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
             Colliders(layerMask).Find(c => c.OverlapsCircle(point, radius));
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
@@ -51,7 +45,7 @@ namespace UnityEngine
             Vector2 dir = direction.normalized;
             foreach (Collider2D c in Colliders(layerMask))
             {
-                if (c.RayHit(origin, dir, distance, out float d)) hits.Add(new RaycastHit2D(c, origin + dir * d, d));
+                if (c.RayHit(origin, dir, distance, out float d)) hits.Add(new RaycastHit2D(c, d));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
@@ -60,7 +54,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -118,25 +111,19 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         public float gravityScale = 1f;
-        public Vector2 velocity;
     }
 
     public struct RaycastHit2D
     {
         private readonly Collider2D hitCollider;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
+        internal RaycastHit2D(Collider2D collider, float distance)
         {
             hitCollider = collider;
-            this.point = point;
             this.distance = distance;
         }
 
         public Collider2D collider => hitCollider;
-
-        public Transform transform => hitCollider?.transform;
-
-        public Vector2 point { get; }
 
         public float distance { get; }
 
@@ -167,6 +154,5 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
     }
 }

@@ -119,7 +119,6 @@ namespace UnityEngine
         public static float GetFloat(string key) => Get(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static string GetString(string key) => Get(key, "");
-        public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
 
         public static bool HasKey(string key)
         {
@@ -129,28 +128,12 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteKey(string key)
-        {
-            lock (Gate)
-            {
-                if (Values.Remove(key)) Write();
-            }
-        }
-
         public static void DeleteAll()
         {
             lock (Gate)
             {
                 Values.Clear();
                 Write();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (Gate)
-            {
-                if (Values != null) Write();
             }
         }
     }

@@ -36,12 +36,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-
-        bool authenticated { get; }
-
-        string id { get; }
-
-        string userName { get; }
     }
 
     public interface ISocialPlatform

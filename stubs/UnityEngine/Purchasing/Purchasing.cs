@@ -8,33 +8,22 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public interface IStoreListener
@@ -53,8 +42,6 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
 
         void InitiatePurchase(Product product);
-
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -95,11 +82,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; private set; }
 
         public string receipt { get; private set; }
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
     public class ProductCollection
@@ -182,17 +164,6 @@ namespace UnityEngine.Purchasing
             {
                 Console.WriteLine("[Store] purchase of " + product.definition.id + " declined: no payment is taken");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-            }
-
-            public void InitiatePurchase(string productId)
-            {
-                Product product = products.WithID(productId);
-                if (product == null)
-                {
-                    listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
-                    return;
-                }
-                InitiatePurchase(product);
             }
 
             public T GetExtension<T>()

@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
@@ -29,9 +28,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(EngineHost.activeScene);
 
-        public static void LoadScene(string sceneName) => EngineHost.LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.LoadScene(sceneName, mode);
+        public static void LoadScene(string sceneName) => EngineHost.LoadScene(sceneName);
 
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
 

@@ -1,16 +1,7 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): a button whose click invokes its onClick listeners.
-using System;
-using UnityEngine.Events;
-
+// Stand-in for UnityEngine.UI.Button (Unity UI): a selectable button (the host's tap presses it).
 namespace UnityEngine.UI
 {
     public class Button : Selectable
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 }

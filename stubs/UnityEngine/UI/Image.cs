@@ -13,14 +13,13 @@ namespace UnityEngine.UI
             set => fill = Mathf.Clamp01(value);
         }
 
-        // The rect takes the sprite's pixel size (reference pixels per unit 100, like a default canvas).
+        // The rect takes the sprite's pixel size (sprites here have 100 pixels per unit, like a default canvas).
         public void SetNativeSize()
         {
             if (sprite == null) return;
             RectTransform rt = rectTransform;
             if (rt == null) return;
-            float scale = 100f / sprite.pixelsPerUnit;
-            rt.sizeDelta = new Vector2(sprite.rect.width * scale, sprite.rect.height * scale);
+            rt.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 }
