@@ -23,6 +23,10 @@ public class DialogTests
         game.Run("tap BtnSettingMusic OnClickMusic");
         Assert.NotNull(Game.Find("MuteMusic"));
         Assert.False(SoundManager.IsMusic);
+        game.Run("tap BtnSettingSound OnClickSound");
+        Assert.Null(Game.Find("MuteSound"));
+        game.Run("tap BtnSettingSound OnClickSound");
+        Assert.NotNull(Game.Find("MuteSound"));
         game.Run("tap BtnSettingClose OnClickClose", "wait 1.1");
         Assert.Null(Game.Find("Dialog_Setting"));
     }
@@ -94,6 +98,7 @@ public class DialogTests
         GameStatic.TrackingDailyVideoWatched = 1;
         game.Run("scene map", "tap BtnMission OnClickMission");
         Assert.Equal("RECEIVE", TextOf("DailyAchievementItem(Clone)/BtnReceive/TxtButton#11"));
+        Assert.Equal("Viewer I", TextOf("DailyAchievementItem(Clone)/TxtName#11"));
         game.Run("tap DailyAchievementItem(Clone)/BtnReceive#11 OnClickEarnAchievement");
         Assert.Equal(10, (int)GameStatic.Diamond);
         Assert.Equal("RECEIVED", TextOf("DailyAchievementItem(Clone)/BtnReceive/TxtButton#11"));

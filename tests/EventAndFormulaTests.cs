@@ -13,6 +13,12 @@ public class EventAndFormulaTests
         game.Run("scene map");
         GameStatic.Diamond = 42;
         Assert.Equal("42", Game.Find("TxtDiamond").GetComponent<Text>().text);
+        int heard = 0;
+        UnityEngine.Events.UnityAction<EventParam> count = p => heard++;
+        EventManager.RegisterListener(7, count);
+        EventManager.RemoveListener(7, count);
+        EventManager.TriggerEvent(7);
+        Assert.Equal(0, heard);
     }
 
     [Fact]

@@ -118,7 +118,7 @@ public static class Game
 
     static void StartServer()
     {
-        if (server != null)
+        if (server != null && !server.HasExited)
         {
             return;
         }

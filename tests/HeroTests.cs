@@ -188,6 +188,10 @@ public class HeroTests
         Assert.Equal(1f, hero.animator.speed);
         Assert.Equal(2f, hero.navAgent.maxSpeed);
         Assert.Null(Game.Find("Stun(Clone)"));
+        hero.Slow();
+        Assert.Equal(1f, hero.navAgent.maxSpeed);
+        game.Run("wait 3.1");
+        Assert.Equal(2f, hero.navAgent.maxSpeed);
     }
 
     [Fact]
@@ -217,6 +221,8 @@ public class HeroTests
         Assert.Equal(500f, hero.CurrentHp, 2);
         game.Run("wait 2.1");
         Assert.Equal(10, hero.def);
+        hero.ReflectDamage(boss.gameObject, 0);
+        Assert.Equal(3000f - 28 * 100f / 130, boss.currentHp, 2);
     }
 
     [Fact]

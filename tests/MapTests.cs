@@ -59,10 +59,15 @@ public class MapTests
     }
 
     [Fact]
-    public void TappingStageZeroOpensTheBattleViewInItsFirstMode()
+    public void TappingStageZerosTutorialOpensTheBattleViewInItsFirstModeOnce()
     {
         Commands game = Game.Start();
-        game.Run("scene map", "tap Boss0 OnClickBoss");
+        game.Run("scene map");
+        Tutorial tutorial = SceneWidget.Instance.tutorials.GetTutorial(0);
+        Assert.True(tutorial.isShowing);
+        tutorial.Click();
+        Assert.False(tutorial.isShowing);
+        Assert.Equal(1, GameStatic.Tutorials[0]);
         Assert.NotNull(Game.Find("BattleView"));
         Assert.Equal(0, (int)GameStatic.curStageNum);
         Assert.Equal(1, GameStatic.curStageMode);
@@ -106,12 +111,13 @@ public class MapTests
         Commands game = Game.Start();
         GameStatic.Star = 100;
         GameStatic.StagePrefs[0].level = 1;
-        foreach (int i in new[] { 1, 3, 12 })
+        foreach (int i in new[] { 1, 3, 4, 12 })
         {
             GameStatic.StagePrefs[i].unlock = 1;
         }
         GameStatic.StagePrefs[1].level = 1;
         GameStatic.StagePrefs[3].level = 3;
+        GameStatic.StagePrefs[4].level = 2;
         GameStatic.StagePrefs[12].level = 1;
         game.Run("scene map");
         string Star(string flag, int n) => Game.Find(flag + "/Star" + n)?.GetComponent<Image>().sprite.name;
@@ -120,6 +126,7 @@ public class MapTests
         Assert.Equal(new[] { null, "star_on", null }, new[] { Star("Boss0", 1), Star("Boss0", 2), Star("Boss0", 3) });
         Assert.Equal(new[] { "star_on", "star_off", "star_off" }, new[] { Star("Flag12", 1), Star("Flag12", 2), Star("Flag12", 3) });
         Assert.Equal(new[] { "star_on", "star_on", "star_on" }, new[] { Star("Flag3", 1), Star("Flag3", 2), Star("Flag3", 3) });
+        Assert.Equal(new[] { "star_on", "star_on", "star_off" }, new[] { Star("Flag4", 1), Star("Flag4", 2), Star("Flag4", 3) });
         Assert.Equal("flag_3", Game.Find("Flag3").GetComponent<Image>().sprite.name);
         Assert.NotNull(Game.Find("Flag1/Dot1"));
     }

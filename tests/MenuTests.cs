@@ -29,9 +29,13 @@ public class MenuTests
         Assert.NotNull(Game.Find("MusicX"));
         Assert.NotNull(Game.Find("SoundX"));
 
-        Game.Start(keepSave: true).Run("tap BtnMusic OnClickMusic");
+        game = Game.Start(keepSave: true);
+        game.Run("tap BtnMusic OnClickMusic");
         Assert.Null(Game.Find("MusicX"));
         Assert.Equal("menu", SoundManager.PlayingMusic);
+        Assert.Null(SoundManager.LastSound);
+        game.Run("tap BtnSound OnClickSound", "tap BtnMusic OnClickMusic");
+        Assert.Equal("ButtonClickSFX2", SoundManager.LastSound);
     }
 
     [Fact]

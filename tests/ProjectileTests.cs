@@ -38,6 +38,10 @@ public class ProjectileTests
         game.Run("wait 0.3");
         Assert.Equal(2900f, Hp("Boss"), 2);
         Assert.False(arrow.gameObject.activeSelf);
+        arrow.gameObject.SetActive(true);
+        arrow.CurveLaunchObject(new Vector2(1, 0), Game.Find("CampB"), 10);
+        game.Run("wait 1.5");
+        Assert.True(Hp("CampB") < 5000);
     }
 
     [Fact]

@@ -46,6 +46,8 @@ public class PurchaseTests
         Purchase(InappController.diamond_1000);
         Assert.Equal(2750, (int)GameStatic.Diamond);
         Assert.Equal(4.99f + 0.99f + 4.99f, GameStatic.countInappMoney, 3);
+        Array.ForEach(new[] { InappController.diamond_2200, InappController.diamond_3500, InappController.diamond_4500 }, p => Purchase(p));
+        Assert.Equal(2750 + 3200 + 5000 + 7000, (int)GameStatic.Diamond);
     }
 
     [Fact]

@@ -54,6 +54,7 @@ public class RewardTests
         var card = Card(2);
         int before = card.figure();
         game.Run("wait 8", "tap Card2 OnClickCardOpen 1", "wait 1");
+        Assert.Equal(4, Enumerable.Range(1, 4).Select(n => Game.Find("Card" + n).transform.localPosition.x).Distinct().Count());
         Assert.Equal(before + card.amount, card.figure());
         Assert.Contains("text=\"x" + card.amount + "\"", Game.Screen());
         Assert.NotNull(Game.Find("BtnClaimAll"));

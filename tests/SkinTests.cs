@@ -68,6 +68,9 @@ public class SkinTests
         game.Run("wait 3");
         Assert.True(boss.currentHp < 3000);
         Assert.Equal(-6f, hero.transform.position.x, 1);
+        float before = boss.currentHp;
+        Skill(game, 3);
+        Assert.InRange(before - boss.currentHp, 203f, 265f);
         Skill(game, 4, 0.5f);
         Assert.NotNull(Game.Find("Skill4_90005(Clone)#3"));
     }

@@ -71,6 +71,11 @@ public class SoldierTests
         SoldierController s = Unit("Soldier51001");
         Assert.Equal(1417 + 120, s.hp);
         Assert.Equal(s.hp, s.currentHp);
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.HP].selected = 0;
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.ARMOR].selected = 1;
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.ARMOR].level = 5;
+        game.Run("scene battle");
+        Assert.Equal(16 + 5, Unit("Soldier51001").armor);
     }
 
     [Fact]
