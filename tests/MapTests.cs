@@ -43,7 +43,10 @@ public class MapTests
         Commands game = Game.Start();
         GameStatic.Star = 12;
         GameStatic.Diamond = 40;
+        GameStatic._packageSale[1] = 1;
         game.Run("scene map");
+        Assert.NotNull(Game.Find("BtnSale0"));
+        Assert.Null(Game.Find("BtnSale1"));
         Assert.True(Game.Find("LoadingPanel").GetComponent<Image>().color.a > 0.9f);
         Assert.Equal("12", Game.Find("TxtStar").GetComponent<Text>().text);
         Assert.Equal("40", Game.Find("TxtDiamond").GetComponent<Text>().text);

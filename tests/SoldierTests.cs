@@ -62,7 +62,7 @@ public class SoldierTests
     }
 
     [Fact]
-    public void HpRuneRaisesASoldiersStartingHealth()
+    public void RunesRaiseASoldiersStatsAndStartingHealth()
     {
         Commands game = Game.Start();
         GameStatic.SeedPrefs[(int)EnumID.SeedID.HP].selected = 1;
@@ -76,6 +76,11 @@ public class SoldierTests
         GameStatic.SeedPrefs[(int)EnumID.SeedID.ARMOR].level = 5;
         game.Run("scene battle");
         Assert.Equal(16 + 5, Unit("Soldier51001").armor);
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.ARMOR].selected = 0;
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.ATK].selected = 1;
+        GameStatic.SeedPrefs[(int)EnumID.SeedID.ATK].level = 5;
+        game.Run("scene battle");
+        Assert.Equal(s.atk + 10, Unit("Soldier51001").atk);
     }
 
     [Fact]
