@@ -39,10 +39,15 @@ public class Skill1__90005 : MonoBehaviour, IReusable
         {
             IHealth health = hits[i].gameObject.GetComponent<IHealth>();
             if (health != null)
-                health.ApplyDamage(id, damage);
+                Hit(health);
         }
         yield return new WaitForSeconds(timeLife - timeHit);
         Destroy();
+    }
+
+    protected virtual void Hit(IHealth health)
+    {
+        health.ApplyDamage(id, damage);
     }
 
     public void Destroy()

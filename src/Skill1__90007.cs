@@ -1,52 +1,12 @@
-using System.Collections;
-using UnityEngine;
-
 /// <summary>
 /// Skill 1 of hero 90007: spawned on the hero, it hits every IHealth within radius on
-/// targetLayerMask (the prefab's mask outside PvP) once, for damage, then vanishes.
+/// targetLayerMask (the prefab's mask outside PvP) once, for damage with no attacker id, then
+/// vanishes.
 /// </summary>
-public class Skill1__90007 : MonoBehaviour, IReusable
+public class Skill1__90007 : Skill1__90005
 {
-    public LayerMask targetLayerMask;
-    [HideInInspector] public float damage;
-
-    [SerializeField] private float radius = 0.5f;
-    [SerializeField] private float timeHit = 0.2f;
-    [SerializeField] private float timeLife = 1f;
-    private Coroutine ctPlay;
-
-    private void OnEnable()
+    protected override void Hit(IHealth health)
     {
-        OnObjectReuse();
-    }
-
-    /// <summary>
-    /// The spawner sets the fields after ReuseObject returns, so the hit waits timeHit first.
-    /// </summary>
-    public void OnObjectReuse()
-    {
-        if (ctPlay != null)
-            StopCoroutine(ctPlay);
-        ctPlay = StartCoroutine(Play());
-    }
-
-    IEnumerator Play()
-    {
-        yield return new WaitForSeconds(timeHit);
-        Collider2D[] hits = Physics2D.OverlapCircleAll(transform.position, radius, targetLayerMask);
-        for (int i = 0; i < hits.Length; i++)
-        {
-            IHealth health = hits[i].gameObject.GetComponent<IHealth>();
-            if (health != null)
-                health.ApplyDamage(damage);
-        }
-        yield return new WaitForSeconds(timeLife - timeHit);
-        Destroy();
-    }
-
-    public void Destroy()
-    {
-        ctPlay = null;
-        gameObject.SetActive(false);
+        health.ApplyDamage(damage);
     }
 }
