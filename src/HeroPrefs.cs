@@ -10,6 +10,5 @@ public class HeroPrefs
     public int Level
     {
         get { return m_level; }
-        set { m_level = value; }
     }
 }

@@ -10,6 +10,5 @@ public class SoldierPrefs
     public int Level
     {
         get { return m_level; }
-        set { m_level = value; }
     }
 }

@@ -13,7 +13,7 @@ public class HeroTests
     Commands Battle(int heroLevel = 1, int runeType = -1)
     {
         Commands game = Game.Start();
-        GameStatic.HeroPrefs[0].Level = heroLevel;
+        GameStatic.HeroPrefs[0].m_level = heroLevel;
         if (runeType >= 0)
         {
             GameStatic.SeedPrefs[runeType].selected = 1;

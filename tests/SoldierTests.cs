@@ -54,7 +54,7 @@ public class SoldierTests
     public void SoldierStatsCountAsLevel30UntilStage20IsDone(bool stage20Done, int hp, int atk, int atkMin, int atkMax, int armor)
     {
         Commands game = Game.Start();
-        GameStatic.getSoldierPref(51001).Level = 12;
+        GameStatic.getSoldierPref(51001).m_level = 12;
         GameStatic.StagePrefs[19].level = stage20Done ? 1 : 0;
         game.Run("scene battle");
         SoldierController s = Unit("Soldier51001");
