@@ -218,6 +218,7 @@ public class Attack90004 : PlayerAttackBase
     public override void Skill4()
     {
         SoundManager.Play("90004Skill4SFX");
+        int atk = player.atk, atkMin = player.atkMin, atkMax = player.atkMax; float moveSpeed = player.moveSpeed;
         player.atk += Mathf.RoundToInt((player.atk * 35 / 100f));
         player.atkMin += Mathf.RoundToInt((player.atkMin * 35 / 100f));
         player.atkMax += Mathf.RoundToInt((player.atkMax * 35 / 100f));
@@ -226,15 +227,15 @@ public class Attack90004 : PlayerAttackBase
         player.iHealth.AdditionHealth((int)(player.hp - player.CurrentHp));
         player.GetComponent<PlayerHealth>().ApplyDamage(0);
 
-        // After 20 seconds, the wolf trigger is fired and the bonuses are subtracted as 35% / 30%
-        // of the current values. Range goes back to 0.35.
+        // After 20 seconds, the wolf trigger is fired and atk, atkMin, atkMax and move speed go back
+        // to their values from before the form. Range goes back to 0.35.
         StartCoroutine(CoroutineUtils.WaitSeconds(20, () =>
         {
             player.animator.SetTrigger("skill4_wolf");
-            player.atk -= Mathf.RoundToInt((player.atk * 35 / 100f));
-            player.atkMin -= Mathf.RoundToInt((player.atkMin * 35 / 100f));
-            player.atkMax -= Mathf.RoundToInt((player.atkMax * 35 / 100f));
-            player.moveSpeed -= player.moveSpeed * 30 / 100f;
+            player.atk = atk;
+            player.atkMin = atkMin;
+            player.atkMax = atkMax;
+            player.moveSpeed = moveSpeed;
             player.atkRange = 0.35f;
 
         }));

@@ -191,11 +191,13 @@ public class Dialog_Reward : MonoBehaviour {
         }
 
         // On multiples of 5 the hero is derived from the stage. For round5 from 2 to 8 this is
-        // round5 - 2; for example, stage 20 gives round5 = 4 and ID 2.
+        // round5 - 2; for example, stage 20 gives round5 = 4 and ID 2. Stages 5 and 45 (round5 1
+        // and 9) give -1, no hero: they draw one at random, as stage 0 does.
         if ((int)GameStatic.curStageNum > 0 && (int)GameStatic.curStageNum % 5 == 0)
         {
             int round5 = (int)GameStatic.curStageNum / 5;
             _heroSoulID = round5 - (2 + Mathf.FloorToInt(round5 / 9) * (7 + round5 / 7));
+            if (_heroSoulID < 0) _heroSoulID = UnityEngine.Random.Range(0, 7);
         }
         else _heroSoulID = UnityEngine.Random.Range(0, 7);
 

@@ -83,6 +83,21 @@ public class RewardTests
     }
 
     [Fact]
+    public void BossStagesWhoseFormulaGivesNoHeroDrawOneAtRandom()
+    {
+        foreach (int stage in new[] { 5, 45 })
+        {
+            Commands game = Open(stage);
+            var card = Card(1);
+            Assert.Equal(4, Enumerable.Range(1, 4).Count(n => Card(n).prize == card.prize));
+            Assert.StartsWith("HeroSoul", card.prize);
+            int before = card.figure();
+            game.Run("wait 8", "tap Card1 OnClickCardOpen 0", "wait 1");
+            Assert.Equal(before + card.amount, card.figure());
+        }
+    }
+
+    [Fact]
     public void WithoutAVideoOnlyTheFirstPickIsGranted()
     {
         Commands game = Open(3);

@@ -60,6 +60,16 @@ public class SkinTests
     }
 
     [Fact]
+    public void TheWolfFormEndsWithTheStatsFromBeforeIt()
+    {
+        Commands game = Battle(90004);
+        float[] before = { hero.atk, hero.atkMin, hero.atkMax, hero.moveSpeed };
+        Skill(game, 4, 21);
+        Assert.Equal(before, new float[] { hero.atk, hero.atkMin, hero.atkMax, hero.moveSpeed });
+        Assert.Equal(0.35f, hero.atkRange);
+    }
+
+    [Fact]
     public void FireSkinShootsFromRangeAndSendsThreeStunningBlasts()
     {
         Commands game = Battle(90005, true);
