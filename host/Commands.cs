@@ -1,4 +1,5 @@
-// The player's input and the screen dump: one command a line (scene, tap, open, touch, drag, wait, screen, quit).
+// The player's input and the screen dump: one command a line (scene, tap, open, close, touch, drag, wait, pause, resume,
+// tutorial, skill, hero, screen, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,7 +40,7 @@ public class Commands
                     EngineHost.Step(Frame);
                     break;
                 case "tap":
-                    Tap(a[1], a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null, output);
+                    Tap(a[1], a[2], a.Skip(3).ToArray(), output);
                     break;
                 case "open":
                     GameObject go = Find(a[1], false);
@@ -50,6 +51,49 @@ public class Commands
                     else
                     {
                         go.SetActive(true);
+                    }
+                    break;
+                case "close":
+                    GameObject shown = Find(a[1], true);
+                    if (shown == null)
+                    {
+                        output.WriteLine("no active object " + a[1]);
+                    }
+                    else
+                    {
+                        shown.SetActive(false);
+                    }
+                    break;
+                case "pause":
+                case "resume":
+                    EngineHost.Pause(a[0] == "pause");
+                    break;
+                case "tutorial":
+                    int index = int.Parse(a[1], Inv);
+                    Tutorial tutorial = SceneWidget.Instance == null ? null : SceneWidget.Instance.tutorials.GetTutorial(index);
+                    if (tutorial == null || !tutorial.isShowing)
+                    {
+                        output.WriteLine("tutorial " + index + " is not showing");
+                    }
+                    else
+                    {
+                        tutorial.Click();
+                    }
+                    break;
+                case "skill":
+                    int skill = int.Parse(a[1], Inv);
+                    Action<int> fired = cooldown => output.WriteLine("skill " + skill + " fired, cooldown " + cooldown + " s");
+                    EventManager.TriggerEvent(EventID.Player.SKILL, new Dictionary<string, object> { { "int", skill }, { "action", fired } });
+                    break;
+                case "hero":
+                    int hero = int.Parse(a[1], Inv);
+                    if (GameStatic.HeroPrefs[hero].Unlock == 1)
+                    {
+                        GameStatic.heroSelected = hero;
+                    }
+                    else
+                    {
+                        output.WriteLine("hero " + hero + " is locked");
                     }
                     break;
                 case "touch":
@@ -73,7 +117,7 @@ public class Commands
                     break;
             }
         }
-        catch (IndexOutOfRangeException) when (a.Length < 3)
+        catch (IndexOutOfRangeException) when (a.Length < (a[0] == "drag" ? 5 : a[0] == "tap" || a[0] == "touch" ? 3 : 2))
         {
             output.WriteLine("missing argument: " + line);
         }
@@ -116,8 +160,11 @@ public class Commands
         EngineHost.Step(Frame);
     }
 
-    /// <summary>A button press: the public handler METHOD on a component of the named active object or of its parents.</summary>
-    static void Tap(string name, string method, string arg, TextWriter output)
+    /// <summary>
+    /// A button press: the public (or public static) METHOD on a component of the named active object or of its
+    /// parents, with one argument a parameter; when no METHOD takes that many, one string argument made of them all.
+    /// </summary>
+    static void Tap(string name, string method, string[] args, TextWriter output)
     {
         GameObject go = Find(name, true);
         if (go == null)
@@ -135,12 +182,13 @@ public class Commands
         {
             foreach (MonoBehaviour c in t.gameObject.GetComponents<MonoBehaviour>())
             {
-                MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                MethodInfo[] named = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                    .Where(x => x.Name == method).ToArray();
+                string[] values = named.Any(x => x.GetParameters().Length == args.Length) ? args : new[] { string.Join(" ", args) };
+                MethodInfo m = named.FirstOrDefault(x => x.GetParameters().Length == values.Length);
                 if (m != null)
                 {
-                    object[] args = arg == null ? new object[0] : new[] { Scenes.Convert(arg, m.GetParameters()[0].ParameterType) };
-                    m.Invoke(c, args);
+                    m.Invoke(m.IsStatic ? null : c, values.Select((v, i) => Scenes.Convert(v, m.GetParameters()[i].ParameterType)).ToArray());
                     return;
                 }
             }

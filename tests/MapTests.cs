@@ -68,7 +68,7 @@ public class MapTests
         game.Run("scene map");
         Tutorial tutorial = SceneWidget.Instance.tutorials.GetTutorial(0);
         Assert.True(tutorial.isShowing);
-        tutorial.Click();
+        game.Run("tutorial 0");
         Assert.False(tutorial.isShowing);
         Assert.Equal(1, GameStatic.Tutorials[0]);
         Assert.NotNull(Game.Find("BattleView"));

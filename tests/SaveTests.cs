@@ -60,7 +60,7 @@ public class SaveTests
         Commands game = Game.Start();
         game.Run("scene battle");
         GameStatic.Potion = 70;
-        EngineHost.Pause(true);
+        game.Run("pause");
 
         Game.Start(keepSave: true);
         Assert.Equal(70, (int)GameStatic.Potion);
