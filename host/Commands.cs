@@ -314,7 +314,8 @@ public class Commands
             FieldInfo max = c.GetType().GetField("hp");
             if (current != null && max != null)
             {
-                line += " hp=" + System.Convert.ToSingle(current.GetValue(c)).ToString("0.#", Inv) + "/" + System.Convert.ToSingle(max.GetValue(c)).ToString("0.#", Inv);
+                line += " hp=" + System.Convert.ToSingle(current.GetValue(c)).ToString("0.#", Inv) + "/" + System.Convert.ToSingle(max.GetValue(c)).ToString("0.#", Inv)
+                    + " tag=" + go.tag;
                 break;
             }
         }

@@ -20,9 +20,9 @@ public static partial class Scenes
         return Clip(name, length, false, (0f, "OnAnimationStart"), (length * 0.5f, hit), (length * 0.9f, "OnAnimationEnd"));
     }
 
-    static AnimatorController HeroController()
+    static AnimatorController HeroController(int id)
     {
-        return Controller(
+        AnimatorController controller = Controller(
             Clip("stand", 1f, true), Clip("run", 0.6f, true),
             Act("atk1", "EventAttack"), Act("atk2", "EventAttack"), Act("atk3", "EventAttack"),
             Act("skill1", "EventSkill", 0.8f), Act("skill2", "EventSkill", 0.8f), Act("skill3", "EventSkill", 0.8f), Act("skill4", "EventSkill", 0.8f),
@@ -30,6 +30,14 @@ public static partial class Scenes
             // dead_1 is the 90007 dragon's way back (Attack90007.Skill4 after 30 s): it ends the form through
             // AnimationTransition and sends no OnAnimationEnd, which in dead_1 would call DeadEventComplete.
             Clip("dead_1", 1f, false, (0f, "AnimationTransition")));
+        if (id == 90004)
+        {
+            // The wolf: its skill4 clip turns it into a wolf (Attack90004.AnimationTransition), and the "skill4_wolf"
+            // clip, which Attack90004.Skill4 triggers after 20 s, turns it back.
+            controller.states.Find(c => c.name == "skill4").events.Add(Event(0.7f, "AnimationTransition"));
+            controller.states.Add(Clip("skill4_wolf", 0.5f, false, (0f, "AnimationTransition")));
+        }
+        return controller;
     }
 
     /// <summary>A soldier's clips (each attack clip calls its Trigger* event); the dead clip ends with EventDeadComplete(pooled ? 0 : 1).</summary>
@@ -121,9 +129,10 @@ public static partial class Scenes
         Pooled<TowerB2Bullet>("TowerB2Bullet");
         Pooled<LightBullet>("LightBullet");
         Pooled<BulletLauncher>("BulletLauncher");
+        // A bullet's "play" trigger shows its hit, whose clip ends by deactivating the bullet (Destroy).
         foreach (string name in new[] { "Arrow90002", "SoldierBullet", "MonsterBullet", "TowerBullet", "TowerB2Bullet", "LightBullet", "BulletLauncher" })
         {
-            AddAnimator(Prefabs[name], Controller(Clip("stand", 1f, true), Clip("explosion", 0.5f, false)));
+            AddAnimator(Prefabs[name], Controller(Clip("stand", 1f, true), Clip("play", 0.5f, false, (0.5f, "Destroy"))));
         }
         Set(Prefabs["BulletLauncher"].GetComponent<BulletLauncher>(), "animator", Prefabs["BulletLauncher"].GetComponent<Animator>(),
             "rigid", Prefabs["BulletLauncher"].AddComponent<Rigidbody2D>(), "boxCollider", Prefabs["BulletLauncher"].GetComponent<BoxCollider2D>());
@@ -170,28 +179,33 @@ public static partial class Scenes
         go.AddComponent<BoxCollider2D>().size = size;
     }
 
-    /// <summary>A soldier: SoldierController with its animator, agent, collider, health and attack script.</summary>
+    /// <summary>
+    /// A soldier: SoldierController with its animator, agent, collider, health and attack script. A PVP enemy is built
+    /// as the player's, with isEnemy set: the game's PVP code retags it.
+    /// </summary>
     static SoldierController Soldier(GameObject go, EnumID.SoldierID id, Type attack, bool pooled, bool enemy = false)
     {
-        Unit(go, enemy ? "Monster" : "Soldier", enemy ? "Monster_Layer" : "Soldier_Layer", new Vector2(0.5f, 0.8f));
+        Unit(go, "Soldier", "Soldier_Layer", new Vector2(0.5f, 0.8f));
         Animator animator = AddAnimator(go, SoldierClips(pooled));
         PolyNavAgent agent = go.AddComponent<PolyNavAgent>();
         SoldierController soldier = Add<SoldierController>(go,
             "animator", animator, "navAgent", agent, "boxCollider", go.GetComponent<BoxCollider2D>(),
             "rootMotion", Go("Root", go).transform, "datable", SoldierData((int)id),
-            "layerMask", Mask(enemy ? "Soldier_Layer" : "Monster_Layer"), "selfLayerMask", Mask(enemy ? "Monster_Layer" : "Soldier_Layer"),
-            "selfID", id, "isEnemy", enemy);
+            "layerMask", Mask("Monster_Layer"), "selfLayerMask", Mask("Soldier_Layer"), "selfID", id, "isEnemy", enemy, "levelPVP", 10);
         go.AddComponent<SoldierHealth>();
         go.AddComponent(attack);
         return soldier;
     }
 
-    /// <summary>The hero of a skin (Attack9000x; heroes without a skin script of their own use Attack90001's).</summary>
+    /// <summary>
+    /// The hero of a skin (Attack9000x; heroes without a skin script of their own use Attack90001's). A PVP enemy is
+    /// built as the player's, with isEnemy set: the game's PVP code retags it.
+    /// </summary>
     static PlayerController Hero(string name, int id, float x, float y, bool enemy = false)
     {
         GameObject go = Go(name, null, x, y);
-        Unit(go, enemy ? "Monster" : "Soldier", enemy ? "Monster_Layer" : "Soldier_Layer", new Vector2(0.6f, 1f));
-        Animator animator = AddAnimator(go, HeroController());
+        Unit(go, "Soldier", "Soldier_Layer", new Vector2(0.6f, 1f));
+        Animator animator = AddAnimator(go, HeroController(id));
         PolyNavAgent agent = go.AddComponent<PolyNavAgent>();
         PlayerController hero = Add<PlayerController>(go,
             "animator", animator, "boxCollider2D", go.GetComponent<BoxCollider2D>(), "navAgent", agent,
@@ -261,11 +275,13 @@ public static partial class Scenes
         GameObject campA = Go("CampA", null, -8f, 0f);
         campA.layer = Layer("Soldier_Layer");
         Add<BossController>(campA, "hp", 5000f, "armor", 20f, "isTower", true);
-        Add<BossHealth>(campA, "canvasHealth", Go("CampAHealth", campA, -8, 2), "imgFill", Img("CampAHealthFill", campA, -8, 2));
+        GameObject healthA = Go("CampAHealth", campA, -8, 2, active: false);
+        Add<BossHealth>(campA, "canvasHealth", healthA, "imgFill", Img("CampAHealthFill", healthA));
         Camp("CampAGate", "CampA", -8f, "Soldier_Layer", campA);
         GameObject campB = Camp("CampB", "CampB", 8f, "Monster_Layer", Go("CampBBase", null, 8f, 0f));
         Add<BossController>(campB, "hp", 5000f, "armor", 20f, "isTower", true);
-        Add<BossHealth>(campB, "canvasHealth", Go("CampBHealth", campB, 8, 2), "imgFill", Img("CampBHealthFill", campB, 8, 2));
+        GameObject healthB = Go("CampBHealth", campB, 8, 2, active: false);
+        Add<BossHealth>(campB, "canvasHealth", healthB, "imgFill", Img("CampBHealthFill", healthB));
         manager._campB = campB;
         manager.campBPos = campB.transform.position;
 
@@ -286,6 +302,12 @@ public static partial class Scenes
         Add<BossHealth>(boss, "canvasHealth", bar, "imgFill", Img("BossHealthFill", bar));
 
         GameObject icon = Go("GuiIconSoldier", canvas, -500, -300);
+        // A tap on the icon is a tap on the UI (PointerUtils): a collider on the UI layer covers the 100 x 100 pixels
+        // where the icon shows through the battle camera (the canvas is the 1280 x 720 screen, centred).
+        icon.layer = Layer("UI");
+        BoxCollider2D hitArea = icon.AddComponent<BoxCollider2D>();
+        hitArea.offset = (Vector2)(Camera.main.ScreenToWorldPoint(new Vector3(640 - 500, 360 - 300, 0)) - icon.transform.position);
+        hitArea.size = Vector2.one * (100 * 2 * Camera.main.orthographicSize / 720);
         Add<GuiIconSoldier>(icon, "idx", 0, "summonID", EnumID.SoldierID.ID_61001, "uiLock", Img("IconLock", icon).gameObject,
             "uiStar", Img("IconStar", icon).gameObject, "imgIcon", Img("IconSoldier", icon), "txtCost", Txt("IconCost", icon),
             "soldierBase", SoldierData(61001));
@@ -337,7 +359,9 @@ public static partial class Scenes
         List<GameObject> enemy = new List<GameObject>();
         int hero = 90001 + (int)GameStatic.heroSelected;
         player.Add(Hero("Hero" + hero, hero, -6f, 0f).gameObject);
-        enemy.Add(Hero("EnemyHero90004", 90004, 6f, 0f, true).gameObject);
+        // Not the player's skin: a hero takes the skill requests sent to its id.
+        int foe = hero == 90004 ? 90005 : 90004;
+        enemy.Add(Hero("EnemyHero" + foe, foe, 6f, 0f, true).gameObject);
         for (int i = 0; i < 3; i++)
         {
             int id = SoldierAttacks[i + 1];

@@ -150,8 +150,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The PVP dialog: an opponent card (InforPlayerPVP holding the opponent a scene would list) and the
-    /// opponent panel it opens (Dialog_PVP.opponentInfo).
+    /// The PVP dialog: an opponent card (InforPlayerPVP, filled with the opponent as a list would fill it when the dialog
+    /// shows) and the opponent panel it opens (Dialog_PVP.opponentInfo).
     /// </summary>
     static GameObject PvpDialog(GameObject canvas)
     {
@@ -159,17 +159,27 @@ public static partial class Scenes
         Img("PvpPanel", dialog);
         Btn("BtnPvpClose", dialog, 560, 300);
         InforPlayerPVP card = OpponentCard("OpponentCard", dialog, -300, true);
-        card._txtName.text = "Opponent";
-        card._txtRank.text = "1";
         InforPlayerPVP info = OpponentCard("OpponentInfo", dialog, 200, false);
         Dialog_PVP pvp = Add<Dialog_PVP>(dialog, "opponentInfo", info);
         card._dialogPVP = info._dialogPVP = pvp;
-        card._playerPVPInfo = new PlayerInfomation
+        Add<OpponentList>(dialog, "card", card, "opponent", new PlayerInfomation
         {
             id = "1", idUser = "opponent-1", name = "Opponent", rank = "1", power = "1200", country = "VN", energy = "5",
             avatar = "http://game-server.example/avatar/opponent-1.png",
-        };
+        });
         return dialog;
+    }
+
+    /// <summary>The opponents list, whose code is not in the project: it fills its card when the dialog shows.</summary>
+    public class OpponentList : MonoBehaviour
+    {
+        public InforPlayerPVP card;
+        public PlayerInfomation opponent;
+
+        void OnEnable()
+        {
+            card.SettingInfoPlayer(opponent);
+        }
     }
 
     static InforPlayerPVP OpponentCard(string name, GameObject parent, float x, bool active)

@@ -48,6 +48,14 @@ public class HeroTests
         Assert.True(boss.currentHp < 3000);
     }
 
+    [Fact]
+    public void ATapOnTheSoldierIconIsNotATapOnTheBattlefield()
+    {
+        Commands game = Battle();
+        game.Run("touch 140 60", "wait 0.1");
+        Assert.Null(Game.Find("NavYes(Clone)"));
+    }
+
     [Theory]
     [InlineData(-1, 1015, 68, 61, 75, 14)]
     [InlineData(0, 1015, 78, 71, 85, 14)]

@@ -66,12 +66,12 @@ public class ProjectileTests
         game.Run("scene pvp");
         GameObject foe = Game.Find("EnemySoldier51002");
         Game.Find("Soldier51002").transform.position = foe.transform.position;
-        Arrow__90002 arrow = Shot<Arrow__90002>("Arrow90002", 105);
+        Arrow__90002 arrow = Shot<Arrow__90002>("Arrow90002", 107);
         arrow._layerMask = Mask("Monster_Layer", "Soldier_Layer");
         arrow.targetTag = "Monster";
         arrow.CurveLaunchObject(new Vector2(0, 0), foe, 20);
         game.Run("wait 0.4");
-        Assert.Equal(new[] { 184f, 284f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
+        Assert.Equal(new[] { 386f, 486f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
     }
 
     [Fact]
@@ -93,12 +93,12 @@ public class ProjectileTests
         game.Run("scene pvp");
         Vector3 at = Game.Find("EnemySoldier51002").transform.position;
         Game.Find("Soldier51002").transform.position = at;
-        SoldierBullet bullet = Shot<SoldierBullet>("SoldierBullet", 105);
+        SoldierBullet bullet = Shot<SoldierBullet>("SoldierBullet", 107);
         bullet._soldier = Game.Find("EnemySoldier51001").GetComponent<SoldierController>();
         Vector3 landed = Vector3.zero;
         bullet.CurveLaunch(new Vector2(0, 0), at, 20, 1, p => landed = p);
         game.Run("wait 0.5");
-        Assert.Equal(new[] { 284f, 184f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
+        Assert.Equal(new[] { 486f, 386f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
         Assert.Equal(at, landed);
         Assert.NotNull(Game.Find("Explosive(Clone)"));
         Assert.False(bullet.gameObject.activeSelf);
@@ -111,11 +111,11 @@ public class ProjectileTests
         game.Run("scene pvp");
         Vector3 at = Game.Find("EnemySoldier51002").transform.position;
         Game.Find("Soldier51002").transform.position = at;
-        LightBullet bullet = Shot<LightBullet>("LightBullet", 105);
+        LightBullet bullet = Shot<LightBullet>("LightBullet", 107);
         bullet._soldier = Game.Find("Soldier51001").GetComponent<SoldierController>();
         bullet.LinearLaunch(Vector3.zero, at, 20);
         game.Run("wait 0.4");
-        Assert.Equal(new[] { 184f, 284f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
+        Assert.Equal(new[] { 386f, 486f }, new[] { Hp("EnemySoldier51002"), Hp("Soldier51002") });
         Assert.True(bullet.gameObject.activeSelf);
         game.Run("wait 0.6");
         Assert.False(bullet.gameObject.activeSelf);

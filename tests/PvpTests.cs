@@ -38,7 +38,7 @@ public class PvpTests
             new[] { enemy.tag, Game.Find("EnemySoldier51002").tag, Game.Find("Hero90001").tag, Game.Find("Soldier51002").tag });
         Assert.Equal(LayerMask.NameToLayer("Monster_Layer"), enemy.gameObject.layer);
         Assert.Equal(1 << LayerMask.NameToLayer("Soldier_Layer"), (int)enemy.targetLayerMask);
-        Assert.Equal(963 + 3 * 284, pvp.healthPlayer);
+        Assert.Equal(963 + 3 * 486, pvp.healthPlayer);
         Assert.Equal(pvp.healthPlayer, pvp.healthEnemy);
         game.Run("wait 12");
         string screen = Game.Screen();
@@ -63,18 +63,18 @@ public class PvpTests
     {
         Pvp();
         IHealth soldier = Game.Find("EnemySoldier51002").GetComponent<IHealth>();
-        soldier.ApplyDamage(105);
-        Assert.Equal(1715f, pvp.healthCurrentEnemy, 2);
+        soldier.ApplyDamage(107);
+        Assert.Equal(2321f, pvp.healthCurrentEnemy, 2);
         soldier.AdditionHealth(50);
-        Assert.Equal(1765f, pvp.healthCurrentEnemy, 2);
+        Assert.Equal(2371f, pvp.healthCurrentEnemy, 2);
         soldier.ApplyDamage(1e6f);
-        Assert.Equal(1815f - 284, pvp.healthCurrentEnemy, 2);
+        Assert.Equal(2421f - 486, pvp.healthCurrentEnemy, 2);
         PlayerController hero = Game.Find("Hero90001").GetComponent<PlayerController>();
         hero.iHealth.ApplyDamage(113);
-        Assert.Equal(hero.CurrentHp + 3 * 284, pvp.healthCurrentPlayer, 2);
+        Assert.Equal(hero.CurrentHp + 3 * 486, pvp.healthCurrentPlayer, 2);
         hero.iHealth.ApplyDamage(1e6f);
-        Assert.Equal(3 * 284, pvp.healthCurrentPlayer, 2);
-        Assert.Equal(1815f - 284, pvp.healthCurrentEnemy, 2);
+        Assert.Equal(3 * 486, pvp.healthCurrentPlayer, 2);
+        Assert.Equal(2421f - 486, pvp.healthCurrentEnemy, 2);
     }
 
     [Fact]

@@ -60,13 +60,28 @@ public class SkinTests
     }
 
     [Fact]
-    public void TheWolfFormEndsWithTheStatsFromBeforeIt()
+    public void TheWolfFormSplashesItsFirstAttackAndEndsWithTheStatsFromBeforeIt()
     {
         Commands game = Battle(90004);
+        Attack90004 wolf = hero.GetComponent<Attack90004>();
+        BossController boss = Game.Find("Boss").GetComponent<BossController>();
+        SoldierController foe = Foe(boss.centerPoint.x, boss.centerPoint.y);
+        hero.transform.position = new Vector3(3.2f, 0, 0);
+        hero.target = boss.gameObject;
+        hero.monsterBase = boss;
         float[] before = { hero.atk, hero.atkMin, hero.atkMax, hero.moveSpeed };
-        Skill(game, 4, 21);
+        wolf.Attack1();
+        Assert.Equal(foe.hp, foe.currentHp);
+        Skill(game, 4);
+        wolf.Attack1();
+        Assert.True(foe.currentHp < foe.hp);
+        float hit = foe.currentHp;
+        game.Run("wait 20");
         Assert.Equal(before, new float[] { hero.atk, hero.atkMin, hero.atkMax, hero.moveSpeed });
         Assert.Equal(0.35f, hero.atkRange);
+        hero.atkRange = 1.2f;
+        wolf.Attack1();
+        Assert.Equal(hit, foe.currentHp);
     }
 
     [Fact]
