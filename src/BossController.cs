@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A boss (or any opposing unit with a BossHealth): its stats, and its death.
+/// A boss (or any opposing unit with a BossHealth): its stats, its stun, and its death.
 /// </summary>
-public class BossController : MonsterBase
+public class BossController : MonsterBase, IEffect
 {
     public float hp;
     public float armor;
@@ -12,6 +12,7 @@ public class BossController : MonsterBase
     public LayerMask selfLayerMask;
     public string selfTag;
     public Animator animator;
+    private Coroutine ctStun;
 
     protected override void Start()
     {
@@ -74,6 +75,32 @@ public class BossController : MonsterBase
 
         RaiseKilled();
     }
+
+    /// <summary>
+    /// Holds the boss's animation for time seconds under the stun effect, as a soldier's stun
+    /// does; a stun while stunned or dead, or on a camp (no animator), is ignored.
+    /// </summary>
+    public void Stun(float time)
+    {
+        if (isDead || ctStun != null || animator == null)
+            return;
+
+        GameObject stun = GameManager.Instance.addStunEffect(new Vector3(0, .5f, 0f), transform);
+        animator.speed = 0;
+        ctStun = StartCoroutine(CoroutineUtils.WaitSeconds(time, () =>
+        {
+            animator.speed = 1;
+            stun.GetComponent<IReusable>().Destroy();
+            ctStun = null;
+        }));
+    }
+
+    // Nothing sends these to a boss, and a boss has no move speed, buff or life steal for them to change.
+    public void Slow() { }
+
+    public void BuffDragon(float time) { }
+
+    public void LifeSteal() { }
 
     /// <summary>
     /// Animation event at the end of the death animation.

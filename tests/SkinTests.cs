@@ -60,6 +60,22 @@ public class SkinTests
     }
 
     [Fact]
+    public void WolfSkillOneStunsAndHitsTheCampaignBoss()
+    {
+        Commands game = Battle(90004, true);
+        BossController boss = Game.Find("Boss").GetComponent<BossController>();
+        game.Run("touch 928 360", "wait 5");
+        float before = boss.currentHp;
+        Skill(game, 1, 0.5f);
+        Assert.Equal(boss.transform, Game.Find("Stun(Clone)").transform.parent);
+        Assert.Equal(0f, boss.animator.speed);
+        Assert.True(boss.currentHp < before);
+        game.Run("wait 2");
+        Assert.Equal(1f, boss.animator.speed);
+        Assert.False(Game.Find("Stun(Clone)")?.activeSelf ?? false);
+    }
+
+    [Fact]
     public void TheWolfFormSplashesItsFirstAttackAndEndsWithTheStatsFromBeforeIt()
     {
         Commands game = Battle(90004);
