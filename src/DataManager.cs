@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -23,6 +24,7 @@ public class DataManager : MonoBehaviour
         else if (this != Instance)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         GameLaunch();
@@ -303,7 +305,7 @@ public class DataManager : MonoBehaviour
         form.AddField("DataJson", jsonData);
         form.AddField("VersionData", version);
 
-        string uploadUrl = "http://zenrovia.example/FrontierWar/SaveDataUser.php";
+        string uploadUrl = "https://zenrovia.example/FrontierWar/SaveDataUser.php";
 
         var w = new WWW(uploadUrl, form);
         yield return w;
@@ -324,7 +326,7 @@ public class DataManager : MonoBehaviour
         form.AddField("BlockUser", "BlockUser");
         form.AddField("userID", userID);
 
-        string uploadUrl = "http://zenrovia.example/FrontierWar/SaveDataUser.php";
+        string uploadUrl = "https://zenrovia.example/FrontierWar/SaveDataUser.php";
 
         var w = new WWW(uploadUrl, form);
         yield return w;
@@ -347,7 +349,7 @@ public class DataManager : MonoBehaviour
         form.AddField("DataJson", jsonData);
         form.AddField("VersionData", version);
 
-        string uploadUrl = "http://zenrovia.example/FrontierWar/SaveDataUser.php";
+        string uploadUrl = "https://zenrovia.example/FrontierWar/SaveDataUser.php";
 
         var w = new WWW(uploadUrl, form);
         yield return w;
@@ -373,7 +375,7 @@ public class DataManager : MonoBehaviour
         form.AddField("DataJson", jsonData);
         form.AddField("VersionData", version);
 
-        string uploadUrl = "http://zenrovia.example/FrontierWar/PVPController.php";
+        string uploadUrl = "https://zenrovia.example/FrontierWar/PVPController.php";
 
         var w = new WWW(uploadUrl, form);
         yield return w;
@@ -398,7 +400,7 @@ public class DataManager : MonoBehaviour
         form.AddField("MakeBattle", "MakeBattle");
         form.AddField("userID", userID);
 
-        string uploadUrl = "http://zenrovia.example/FrontierWar/PVPController.php";
+        string uploadUrl = "https://zenrovia.example/FrontierWar/PVPController.php";
 
         var w = new WWW(uploadUrl, form);
         yield return w;
@@ -439,20 +441,20 @@ public class DataManager : MonoBehaviour
     {
         GameStatic.DayVIP = now;
         GameStatic.DayVipPurchase = now;
-        ObscuredPrefs.SetString("DayVIP", GameStatic.DayVIP.ToLongDateString());
-        ObscuredPrefs.SetString("DayVipPurchase", GameStatic.DayVipPurchase.ToLongDateString());
+        ObscuredPrefs.SetString("DayVIP", GameStatic.DayVIP.ToString("D", CultureInfo.InvariantCulture));
+        ObscuredPrefs.SetString("DayVipPurchase", GameStatic.DayVipPurchase.ToString("D", CultureInfo.InvariantCulture));
     }
 
     void LoadDayVIP()
     {
         if (ObscuredPrefs.HasKey("DayVIP"))
         {
-            GameStatic.DayVIP = DateTime.Parse(ObscuredPrefs.GetString("DayVIP"));
+            GameStatic.DayVIP = DateTime.Parse(ObscuredPrefs.GetString("DayVIP"), CultureInfo.InvariantCulture);
         }
 
         if (ObscuredPrefs.HasKey("DayVipPurchase"))
         {
-            GameStatic.DayVipPurchase = DateTime.Parse(ObscuredPrefs.GetString("DayVipPurchase"));
+            GameStatic.DayVipPurchase = DateTime.Parse(ObscuredPrefs.GetString("DayVipPurchase"), CultureInfo.InvariantCulture);
         }
     }
 

@@ -131,8 +131,20 @@ public class Dialog_Reward : MonoBehaviour {
 
     void Init()
     {
-        // Init draws a new prize set each time the dialog is enabled.
+        // Init draws a new prize set each time the dialog is enabled, and drops the last one's
+        // prize objects and picks.
         _canExit = false;
+        isReward = false;
+        isRewardVideo = false;
+        _canClaimAll = false;
+        if (_rewardObjs != null)
+        {
+            for (int i = 0; i < _rewardObjs.Length; i++)
+            {
+                Destroy(_rewardObjs[i]);
+                Destroy(_txtObjs[i]);
+            }
+        }
         _rewardObjs = new GameObject[4];
         _txtObjs = new GameObject[4];
         _rewards = new int[4];
@@ -361,7 +373,8 @@ public class Dialog_Reward : MonoBehaviour {
     }
 
     /// <summary>
-    /// The first pick grants directly; afterwards, only one video can be started.
+    /// The first pick grants directly; afterwards, a card click starts a video, and no other can
+    /// start unless that one is unavailable or not watched to the end.
     /// </summary>
     public void OnClickCardOpen(int idxCard)
     {
@@ -370,8 +383,8 @@ public class Dialog_Reward : MonoBehaviour {
         {
             if (!isRewardVideo)
             {
-                ShowAds(idxCard);
                 isRewardVideo = true;
+                ShowAds(idxCard);
             }
         }
         else
@@ -544,6 +557,7 @@ public class Dialog_Reward : MonoBehaviour {
                 }
                 else if (adState.Equals("incentivized_result_incomplete"))
                 {
+                    isRewardVideo = false;
                     if (Application.systemLanguage == SystemLanguage.Vietnamese)
                     {
                         MNPopup p = new MNPopup("Lỗi", "Không hoàn thành Video! Xin thử lại!");
@@ -582,6 +596,7 @@ public class Dialog_Reward : MonoBehaviour {
         }
         else
         {
+            isRewardVideo = false;
             if (Application.systemLanguage == SystemLanguage.Vietnamese)
             {
                 MNPopup p = new MNPopup("Lỗi", "Không thể nhận video. Xin quay lại sau!");
@@ -625,13 +640,14 @@ public class Dialog_Reward : MonoBehaviour {
 
         if (GameStatic.Diamond >= 100)
         {
-            GameStatic.Diamond -= 100;
             if (!_canClaimAll)
             {
+                GameStatic.Diamond -= 100;
                 _canClaimAll = true;
 
-                // Hiding the button limits the purchase to one per dialog.
+                // Hiding the button and locking the cards limit the purchase to one per dialog.
                 btnClaimAll.SetActive(false);
+                LockClickable();
                 GameStruct.CardRerward[] objReward = new GameStruct.CardRerward[4];
 
                 for (int i = 0; i < _cardRewards.Length; i++)

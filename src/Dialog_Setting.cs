@@ -15,7 +15,8 @@ public class Dialog_Setting : MonoBehaviour
     [SerializeField] private GameObject mute_sound;
 
     /// <summary>
-    /// SetUpdate(true) runs the fade on unscaled time, so it still plays while Time.timeScale is 0.
+    /// SetUpdate(true) runs the slides and fades on unscaled time, so they still play while
+    /// Time.timeScale is 0.
     /// </summary>
     void OpenDialog()
     {
@@ -25,7 +26,7 @@ public class Dialog_Setting : MonoBehaviour
         root.gameObject.SetActive(true);
         panel.color = color;
 
-        root.DOMove(end, 0.5f).From().SetEase(Ease.InOutBack).OnComplete(() => {
+        root.DOMove(end, 0.5f).From().SetEase(Ease.InOutBack).SetUpdate(true).OnComplete(() => {
             panel.DOFade(0.5f, 0.5f).SetUpdate(true);
         });
     }
@@ -35,7 +36,7 @@ public class Dialog_Setting : MonoBehaviour
         root.DOMove(end, 0.5f).SetEase(Ease.InBack).SetUpdate(true).OnComplete(() => {
             root.gameObject.SetActive(false);
             root.position = Vector2.zero;
-            panel.DOFade(0, 0.5f).OnComplete(() => {
+            panel.DOFade(0, 0.5f).SetUpdate(true).OnComplete(() => {
                 gameObject.SetActive(false);
             });
         });

@@ -227,10 +227,9 @@ public class SceneWidget : MonoBehaviour
             DateTime time = DateTime.Now;
             WWW www = new WWW("https://time-server.example/now");
             yield return www;
-            if (string.IsNullOrEmpty(www.error) || !string.IsNullOrEmpty(www.text))
+            // A request that fails, or a body that is not a date, counts as no answer.
+            if (string.IsNullOrEmpty(www.error) && DateTime.TryParse(www.text, out time))
             {
-                // If parsing fails, time keeps the local clock read before the request.
-                DateTime.TryParse(www.text, out time);
                 SceneWidget.isGotTime = true;
             }
             else
@@ -238,8 +237,9 @@ public class SceneWidget : MonoBehaviour
                 yield break;
             }
             // DayViking 0 means no day is stored yet, so the first run only records today. A
-            // stored day that differs from today resets daily achievements and unlocks hero 2.
-            if (GameStatic.DayViking != 0 && GameStatic.DayViking != time.Day)
+            // stored day (year * 1000 + day of the year) that differs from today resets daily
+            // achievements and unlocks hero 2.
+            if (GameStatic.DayViking != 0 && GameStatic.DayViking != time.Year * 1000 + time.DayOfYear)
             {
                 if (GameStatic.HeroPrefs[2].Unlock == 0)
                 {
@@ -251,12 +251,12 @@ public class SceneWidget : MonoBehaviour
                     GameStatic.DailyAchievementPrefs[j].locked = 0;
                 }
                 GameStatic.TrackingDailySoldierCalled = GameStatic.TrackingDailyUsedItemMap = GameStatic.TrackingDailyUsedSkillMap = GameStatic.TrackingDailyVideoWatched = GameStatic.TrackingDailyWined = GameStatic.TrackingEnemiesDailyDestroyed = 0;
-                GameStatic.DayViking = time.Day;
+                GameStatic.DayViking = time.Year * 1000 + time.DayOfYear;
                 PlayerPrefs.SetInt("DayViking", GameStatic.DayViking);
             }
             else
             {
-                GameStatic.DayViking = time.Day;
+                GameStatic.DayViking = time.Year * 1000 + time.DayOfYear;
                 PlayerPrefs.SetInt("DayViking", GameStatic.DayViking);
             }
             // VIP rewards are checked only for an active VIP level or an unexpired card.
@@ -685,7 +685,7 @@ public class SceneWidget : MonoBehaviour
     {
         GameObject _loading = Instantiate(Loading);
         // Asks the server whether PVP is open and which app version it accepts.
-        string uploadUrl = "http://game-server.example/FrontierWar/PVPController.php?GetVersion";
+        string uploadUrl = "https://game-server.example/FrontierWar/PVPController.php?GetVersion";
         WWW w = new WWW(uploadUrl);
         yield return w;
         // A reply of exactly "0" is treated the same as a network error.
@@ -726,7 +726,7 @@ public class SceneWidget : MonoBehaviour
     {
         GameObject _loading = Instantiate(Loading);
         // The user ID is URL-escaped because it is placed in the query string.
-        string uploadUrl = "http://game-server.example/FrontierWar/PVPController.php?GetUserPVP"+"&userID="+WWW.EscapeURL(userID);
+        string uploadUrl = "https://game-server.example/FrontierWar/PVPController.php?GetUserPVP"+"&userID="+WWW.EscapeURL(userID);
         WWW w = new WWW(uploadUrl);
         yield return w;
         if (w.error != null)

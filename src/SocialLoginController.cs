@@ -110,12 +110,17 @@ public class SocialLoginController : MonoBehaviour
         form.AddField("DataJson", jsonData);
         form.AddField("VersionData", version);
 
-        string uploadUrl = "http://save-server.example/FrontierWar/SaveDataUser.php";
+        string uploadUrl = "https://save-server.example/FrontierWar/SaveDataUser.php";
         WWW w = new WWW(uploadUrl, form);
         yield return w;
         if (w.error != null)
         {
             PlayerPrefs.SetInt("login", 0);
+            _loadingDialog.SetActive(false);
+            MNPopup pop = new MNPopup("Login Failed", "Please check your connection and try again!");
+            pop.AddAction("Ok", () => { });
+            pop.AddDismissListener(() => { });
+            pop.Show();
         }
         else
         {
@@ -126,13 +131,20 @@ public class SocialLoginController : MonoBehaviour
 
     private IEnumerator GetDataUser(string userID)
     {
-        string uploadUrl = "http://save-server.example/FrontierWar/SaveDataUser.php?GetUserData&userID=" + userID;
+        string uploadUrl = "https://save-server.example/FrontierWar/SaveDataUser.php?GetUserData&userID=" + userID;
         WWW w = new WWW(uploadUrl);
         yield return w;
 
         if (w.error != null)
         {
             Debug.Log(w.error);
+            PlayerPrefs.SetInt("login", 0);
+            _myFile = string.Empty;
+            _loadingDialog.SetActive(false);
+            MNPopup pop = new MNPopup("Login Failed", "Please check your connection and try again!");
+            pop.AddAction("Ok", () => { });
+            pop.AddDismissListener(() => { });
+            pop.Show();
         }
         else
         {

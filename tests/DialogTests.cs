@@ -32,6 +32,20 @@ public class DialogTests
     }
 
     [Fact]
+    public void SettingsOpenAndCloseWhileTheGameIsPaused()
+    {
+        Commands game = Game.Start();
+        game.Run("scene map");
+        Time.timeScale = 0;
+        game.Run("tap BtnSetting OnClickSetting", "wait 1.1");
+        Assert.Equal(new Vector3(Camera.main.transform.position.x, 0, 0), Game.Find("Dialog_SettingRoot").transform.position);
+        game.Run("tap BtnSettingClose OnClickClose", "wait 1.1");
+        Assert.Null(Game.Find("Dialog_Setting"));
+        game.Run("tap BtnSetting OnClickSetting", "wait 1.1");
+        Assert.NotNull(Game.Find("Dialog_SettingRoot"));
+    }
+
+    [Fact]
     public void BuyingTheVipCardGivesThirtyDaysAndThreeHundredDiamonds()
     {
         Commands game = Game.Start();

@@ -5,7 +5,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -113,6 +116,65 @@ public static class Game
     {
         StringWriter output = new StringWriter();
         Commands.Screen(output);
+        return output.ToString();
+    }
+
+    /// <summary>Runs body with every WWW request answered by answer (status and body) from a loopback port.</summary>
+    public static void WithServer(Func<HttpListenerRequest, (int status, string body)> answer, Action body)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        Task.Run(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                (int status, string text) = answer(context.Request);
+                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                context.Response.StatusCode = status;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        });
+        Environment.SetEnvironmentVariable("WWW_BASE_URL", "http://127.0.0.1:" + port);
+        try
+        {
+            body();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("WWW_BASE_URL", ServerUrl);
+            listener.Close();
+        }
+    }
+
+    /// <summary>What body writes to the console (popups, ads, logs).</summary>
+    public static string Printed(Action body)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            body();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
         return output.ToString();
     }
 

@@ -213,7 +213,23 @@ public class MapTests
         Assert.Equal(0, GameStatic.DailyAchievementPrefs[3].earned + GameStatic.DailyAchievementPrefs[3].locked);
         Assert.Equal(0, GameStatic.TrackingDailyWined);
         Assert.Equal(1, GameStatic.HeroPrefs[2].Unlock);
-        Assert.Equal(DateTime.Now.Day, (int)GameStatic.DayViking);
+        Assert.Equal(DateTime.Now.Year * 1000 + DateTime.Now.DayOfYear, (int)GameStatic.DayViking);
+    }
+
+    [Fact]
+    public void ATimeServerErrorOrAnAnswerThatIsNoDateChangesNoDay()
+    {
+        foreach ((int, string) answer in new[] { (500, "busy"), (200, "") })
+        {
+            Commands game = Game.Start();
+            GameStatic.vipExpire = 30;
+            GameStatic.DayVipPurchase = GameStatic.DayVIP = DateTime.Today.AddDays(-3);
+            GameStatic.DayViking = 5;
+            Game.WithServer(request => answer, () => game.Run("scene map", "wait 0.1"));
+            Assert.Equal(30, (int)GameStatic.vipExpire);
+            Assert.Equal(5, (int)GameStatic.DayViking);
+            Assert.False(SceneWidget.isGotTime);
+        }
     }
 
     [Fact]

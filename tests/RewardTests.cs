@@ -173,4 +173,54 @@ public class RewardTests
         Assert.Equal(granted, card.figure());
         Assert.True(card.amount > 0);
     }
+
+    [Fact]
+    public void ClaimAllIsBoughtOnceAndLocksTheVideoCards()
+    {
+        Environment.SetEnvironmentVariable("REWARDED_VIDEO", "1");
+        try
+        {
+            Commands game = Open(3);
+            var third = Card(3);
+            game.Run("wait 8", "tap Card1 OnClickCardOpen 0", "wait 1");
+            GameStatic.Diamond = 250;
+            game.Run("tap BtnClaimAll OnClickClaimAll", "wait 1");
+            int diamonds = GameStatic.Diamond, granted = third.figure();
+            string output = game.Run("tap Card3 OnClickCardOpen 2", "wait 1");
+            Assert.Contains("Card3 is not interactable", output);
+            Assert.Equal(granted, third.figure());
+            Assert.Null(Game.Find("BtnClaimAll"));
+            Assert.Equal(diamonds, (int)GameStatic.Diamond);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REWARDED_VIDEO", null);
+        }
+    }
+
+    [Fact]
+    public void TheDialogShownAgainDrawsAFreshSetWhoseFirstPickIsGranted()
+    {
+        Commands game = Open(3);
+        game.Run("wait 8", "tap Card1 OnClickCardOpen 0", "wait 1");
+        GameStatic.Diamond = 100;
+        game.Run("tap BtnClaimAll OnClickClaimAll", "wait 1", "tap BtnRewardExit OnClickExit", "wait 1.1");
+        game.Run("open Dialog_Reward", "wait 0.1");
+        for (int n = 1; n <= 4; n++)
+        {
+            Transform card = Game.Find("Card" + n).transform;
+            Assert.Equal(2, Enumerable.Range(0, card.childCount).Count(i => card.GetChild(i).name.EndsWith("(Clone)")));
+        }
+        var second = Card(2);
+        int before = second.figure();
+        game.Run("wait 8", "tap Card2 OnClickCardOpen 1", "wait 1");
+        Assert.Equal(before + second.amount, second.figure());
+
+        var third = Card(3);
+        GameStatic.Diamond = 100;
+        before = third.figure();
+        game.Run("tap BtnClaimAll OnClickClaimAll", "wait 1");
+        Assert.Equal(before + third.amount - (third.prize == "Diamond" ? 100 : 0), third.figure());
+    }
 }
+

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -78,4 +80,36 @@ public class SaveTests
         Assert.Equal(33, (int)GameStatic.Diamond);
         Assert.Equal(1, GameStatic.Tutorials[0]);
     }
+
+    [Fact]
+    public void LoadingTheFirstSceneAgainKeepsProgressNotYetSaved()
+    {
+        Commands game = Game.Start();
+        GameStatic.Diamond = 45;
+        game.Run("scene loadingFirst");
+        Assert.Equal(45, (int)GameStatic.Diamond);
+    }
+
+    [Fact]
+    public void VipDaysSavedInOneLanguageLoadInAnother()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("vi-VN");
+            Commands game = Game.Start();
+            DataManager.Instance.SaveDayVIP(new DateTime(2026, 3, 5, 18, 30, 0));
+            game.Run("quit");
+
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Game.Start(keepSave: true);
+            Assert.Equal(new DateTime(2026, 3, 5), GameStatic.DayVipPurchase);
+            Assert.Equal(new DateTime(2026, 3, 5), GameStatic.DayVIP);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
 }
+

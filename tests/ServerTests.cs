@@ -135,4 +135,29 @@ public class ServerTests
         Assert.Equal(0, PlayerPrefs.GetInt("login"));
         Assert.Null(Game.Find("LoginLoading"));
     }
+
+    [Fact]
+    public void ASignInWhoseServerRequestFailsHidesTheLoadingAndSaysSo()
+    {
+        Environment.SetEnvironmentVariable("PLAY_GAMES_USER", "ui-offline");
+        try
+        {
+            // The download of the user's data fails, then the creation of a new user does.
+            foreach (string answered in new[] { "", "GET" })
+            {
+                Commands game = Game.Start();
+                string output = null;
+                Game.WithServer(request => (request.HttpMethod == answered ? 200 : 503, "0"),
+                    () => output = Game.Printed(() => game.Run("tap BtnGoogle LoginWithGoogle", "wait 0.3")));
+                Assert.Contains("[Popup] Login Failed: Please check your connection and try again!", output);
+                Assert.Null(Game.Find("LoginLoading"));
+                Assert.Equal("menu", SceneManager.GetActiveScene().name);
+                Assert.Equal(0, PlayerPrefs.GetInt("login"));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PLAY_GAMES_USER", null);
+        }
+    }
 }
