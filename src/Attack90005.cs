@@ -169,15 +169,15 @@ public class Attack90005 : PlayerAttackBase
     }
 
     /// <summary>
-    /// Sends three stun effects (3 s, atkMax * 1.5 damage) to random valid points ahead of the
-    /// player.
+    /// Sends three stun effects (3 s, atkMax * 1.5 damage) from 3 left of and 3 above the player
+    /// to random valid points ahead of it, or fewer where fewer valid points are found.
     /// </summary>
     public override void Skill4()
     {
         SoundManager.Play("90005Skill2SFX");
         // i advances only when a sampled point passes PointIsValid. The loop keeps sampling until
-        // three are found.
-        for (int i = 0; i < 3;)
+        // three are found, or for 100 samples where no point ahead is valid (against a wall).
+        for (int i = 0, samples = 0; i < 3 && samples < 100; samples++)
         {
             Vector3 randomSpawnPoint = UnityEngine.Random.insideUnitCircle;
             // The x offset is made positive and doubled so the point lies ahead of the player, and
@@ -187,7 +187,7 @@ public class Attack90005 : PlayerAttackBase
 
             if (player.navAgent.map.PointIsValid(spawnPos))
             {
-                var effectSkin = PoolManager.instance.ReuseObject(skill4Prefab, new Vector3(-3, 3, 0), Quaternion.identity);
+                var effectSkin = PoolManager.instance.ReuseObject(skill4Prefab, player.selfTransform.position + new Vector3(-3, 3, 0), Quaternion.identity);
                 Skill4__90005 controller = effectSkin.GetComponent<Skill4__90005>();
                 controller.damage = player.atkMax * 1.5f;
                 controller.timeStun = 3f;

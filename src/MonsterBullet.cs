@@ -14,7 +14,9 @@ public class MonsterBullet : BulletBase, IReusable
     public void OnObjectReuse()
     {
         // Caps the lifetime: the bullet deactivates 1.2 s after reuse whether or not it has
-        // landed.
+        // landed. The cap of an earlier flight is dropped, and so is its callback.
+        CancelInvoke("Destroy");
+        callback = null;
         Invoke("Destroy", 1.2f);
     }
 

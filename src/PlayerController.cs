@@ -132,17 +132,6 @@ public class PlayerController : SoldierBase
             atk = Formula.CalcAtkHero(datable.baseAtk, datable.baseAtkRatio, levelPVP);
             atkMin = Formula.CalcAtkMinHero(datable.baseAtk, datable.baseAtkRatio, levelPVP);
             atkMax = Formula.CalcAtkMaxHero(datable.baseAtk, datable.baseAtkRatio, levelPVP);
-
-            if (isEnemy)
-            {
-                _pvpController.healthEnemy += hp;
-                _pvpController.healthCurrentEnemy += hp;
-            }
-            else
-            {
-                _pvpController.healthPlayer += hp;
-                _pvpController.healthCurrentPlayer += hp;
-            }
         }
         else
         {
@@ -189,6 +178,21 @@ public class PlayerController : SoldierBase
                 case 2:
                     hp += seedPrefs.level * 24;
                     break;
+            }
+        }
+
+        // In PVP the hero's hp, rune included, joins its team's health pool.
+        if (GameStatic.isPVPMode)
+        {
+            if (isEnemy)
+            {
+                _pvpController.healthEnemy += hp;
+                _pvpController.healthCurrentEnemy += hp;
+            }
+            else
+            {
+                _pvpController.healthPlayer += hp;
+                _pvpController.healthCurrentPlayer += hp;
             }
         }
 
@@ -545,6 +549,10 @@ public class PlayerController : SoldierBase
         if (monsterBase != null)
         {
             monsterBase.OnKilled -= OnTargetDeath;
+        }
+        if (_soldierBase != null)
+        {
+            _soldierBase.OnKilled -= OnTargetDeath;
         }
 
         target = null;
@@ -924,8 +932,9 @@ public class PlayerController : SoldierBase
                         else
                         {
                             // In campaign, queued skills are not spent on towers, so they stay
-                            // queued for the next target that isn't one.
-                            if (!monsterBase.isTower)
+                            // queued for the next target that isn't one. A target without a
+                            // MonsterBase (arena mode sets none) is no tower.
+                            if (monsterBase == null || !monsterBase.isTower)
                             {
                                 isMouseTarget = false;
                                 navAgent.Stop();
@@ -1041,7 +1050,7 @@ public class PlayerController : SoldierBase
                         }
                         else
                         {
-                            if (!monsterBase.isTower)
+                            if (monsterBase == null || !monsterBase.isTower)
                             {
                                 isMouseTarget = false;
                                 navAgent.Stop();

@@ -675,9 +675,11 @@ public class SoldierController : SoldierBase
                 _pvpController.CheckEndPVP();
             }
 
+            // Switching back puts the unit on its own side's list again, so it is taken off.
             if (isHypnotize)
             {
                 RemoveSummonerHyp();
+                (isEnemy ? gameManager.listPVPEnemy : gameManager.listPVPPlayer).Remove(gameObject);
             }
         }
 
@@ -875,6 +877,7 @@ public class SoldierController : SoldierBase
         {
             // Outside PVP, every collider on the opposing layer must carry a MonsterBase. In PVP,
             // a collider without a SoldierBase is skipped.
+            if (monsterBase != null) monsterBase.OnKilled -= OnTargetDeath;
             monsterBase = target.GetComponent<MonsterBase>();
 
             monsterBase.OnKilled -= OnTargetDeath;
@@ -883,6 +886,7 @@ public class SoldierController : SoldierBase
         {
             if (PVPController.isStart)
             {
+                if (_soldierBase != null) _soldierBase.OnKilled -= OnTargetDeath;
                 _soldierBase = target.GetComponent<SoldierBase>();
 
                 if(_soldierBase != null)
@@ -2063,6 +2067,7 @@ public class SoldierController : SoldierBase
             ctSlow = null;
 
             objSlow.GetComponent<IReusable>().Destroy();
+            objSlow = null;
         }));
     }
 
@@ -2533,12 +2538,14 @@ public class SoldierController : SoldierBase
         {
             StopCoroutine(ctLock);
             ctLock = null;
+            isLock = false;
             animator.speed = 1;
         }
         if (ctLifeSteal != null)
         {
             StopCoroutine(ctLifeSteal);
             ctLifeSteal = null;
+            isLifeSteal = false;
         }
         if (ctArmorBreaking != null)
         {
@@ -2564,6 +2571,7 @@ public class SoldierController : SoldierBase
         {
             StopCoroutine(ctImportal);
             ctImportal = null;
+            isImportal = false;
         }
         if (objLifeSteal != null)
         {
@@ -2594,6 +2602,11 @@ public class SoldierController : SoldierBase
         {
             StopCoroutine(ctMist);
             ctMist = null;
+        }
+        if (ctHypnotize != null)
+        {
+            StopCoroutine(ctHypnotize);
+            ctHypnotize = null;
         }
 
         #endregion

@@ -14,6 +14,9 @@ public class TowerBullet : BulletBase, IReusable
     private Action<Vector3> callback;
     public void OnObjectReuse()
     {
+        // A reused bullet drops the last launch's callback, so only a launch that passes one
+        // makes explosions.
+        callback = null;
     }
 
     public void Destroy()

@@ -203,7 +203,7 @@ public class HeroTests
     }
 
     [Fact]
-    public void SpeedUpAndWrathLastEightSeconds()
+    public void SpeedUpWrathAndTimedHealsLastTheirTimeAndCanBeCastAgain()
     {
         Commands game = Battle();
         hero.SpeedUp();
@@ -217,6 +217,19 @@ public class HeroTests
         Assert.Equal(new[] { 36, 44 }, new[] { hero.atkMin, hero.atkMax });
         Assert.Null(Game.Find("SpeedUp(Clone)"));
         Assert.Null(Game.Find("Wrath(Clone)"));
+        hero.SpeedUp();
+        hero.Wrath();
+        Assert.Equal(1f / 1.5f, hero.atkSpeed, 3);
+        Assert.Equal(new[] { 72, 88 }, new[] { hero.atkMin, hero.atkMax });
+
+        hero.iHealth.ApplyDamage(310);
+        hero.RecoverHp(1, 0.5f, 20);
+        game.Run("wait 1.1");
+        float healed = hero.CurrentHp;
+        Assert.True(healed > 300);
+        hero.RecoverHp(1, 0.5f, 20);
+        game.Run("wait 1.1");
+        Assert.True(hero.CurrentHp > healed);
     }
 
     [Fact]
@@ -274,5 +287,23 @@ public class HeroTests
         Assert.Equal(560f, hero.CurrentHp, 2);
         Assert.Equal(2f, hero.navAgent.maxSpeed);
         Assert.Null(Game.Find("Slow(Clone)"));
+    }
+
+    [Fact]
+    public void InArenaModeAQueuedSkillFiresOnTheFoeInReach()
+    {
+        Commands game = Battle();
+        GameStatic.isArenaMode = true;
+        try
+        {
+            boss.transform.position = new Vector3(-2, 0, 0);
+            List<int> cooldowns = Skill(1);
+            game.Run("wait 2");
+            Assert.Equal(new[] { 10 }, cooldowns);
+        }
+        finally
+        {
+            GameStatic.isArenaMode = false;
+        }
     }
 }

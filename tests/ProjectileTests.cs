@@ -184,4 +184,36 @@ public class ProjectileTests
         Assert.Equal(1f, top, 1);
         Assert.Equal(2900f, Hp("Boss"), 2);
     }
+
+    [Fact]
+    public void AReusedBulletForgetsItsLastLaunch()
+    {
+        Commands game = Game.Start();
+        game.Run("scene battle");
+        SoldierBullet soldierBullet = Shot<SoldierBullet>("SoldierBullet", 1);
+        soldierBullet.CurveLaunch(new Vector2(2, 0), new Vector2(4, 0), 20, 1, p => { });
+        TowerBullet towerBullet = Shot<TowerBullet>("TowerBullet", 1);
+        towerBullet.CurveLaunch(new Vector2(2, 0), new Vector2(4, 0), 20, 1, p => { });
+        game.Run("wait 0.3");
+        Assert.NotNull(Game.Find("Explosive(Clone)"));
+        game.Run("wait 1.5");
+        Assert.Same(soldierBullet, Shot<SoldierBullet>("SoldierBullet", 1));
+        soldierBullet.LinearLaunch(new Vector3(2, 0, 0), new Vector3(4, 0, 0), 20);
+        Assert.Same(towerBullet, Shot<TowerBullet>("TowerBullet", 1));
+        towerBullet.LinearLaunch(new Vector3(2, 0, 0), new Vector3(4, 0, 0), 20);
+        game.Run("wait 0.3");
+        Assert.Equal(3000f - 4 * 100f / 130, Hp("Boss"), 2);
+        Assert.Null(Game.Find("Explosive(Clone)"));
+
+        MonsterBullet bullet = Shot<MonsterBullet>("MonsterBullet", 1);
+        bullet.CurveLaunch(new Vector2(-4, 3), new Vector2(-4, 2), 10, 1);
+        game.Run("wait 0.6");
+        Assert.False(bullet.gameObject.activeSelf);
+        Assert.Same(bullet, Shot<MonsterBullet>("MonsterBullet", 1));
+        bullet.LinearLaunch(new Vector3(-4, 3, 0), new Vector3(-4, -3, 0), 1);
+        game.Run("wait 0.9");
+        Assert.True(bullet.gameObject.activeSelf);
+        game.Run("wait 0.4");
+        Assert.False(bullet.gameObject.activeSelf);
+    }
 }

@@ -127,4 +127,17 @@ public class PvpTests
         Assert.Equal(result, GameStatic.IsWinOrLose);
         Assert.Single(ends);
     }
+
+    [Fact]
+    public void AHypnotisedUnitThatDiesLeavesBothSidesAndTheLastEnemyDeathStillWins()
+    {
+        Pvp();
+        GameObject turned = Game.Find("EnemySoldier51002");
+        turned.GetComponent<SoldierController>().Hypnotize();
+        Kill("EnemySoldier51002");
+        Assert.DoesNotContain(turned, GameManager.Instance.listPVPEnemy);
+        Assert.DoesNotContain(turned, GameManager.Instance.listPVPPlayer);
+        Kill("EnemyHero90004", "EnemySoldier51001", "EnemySoldier51003");
+        Assert.Equal(1, GameStatic.IsWinOrLose);
+    }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -146,5 +147,19 @@ public class SkinTests
         game.Run("wait 2");
         Assert.Equal(-6f, hero.transform.position.x, 1);
         Assert.True(boss.currentHp < 3000);
+    }
+
+    [Fact]
+    public void FireSkinsBlastsStopSearchingWhereNoPointAheadIsOnTheMap()
+    {
+        Battle(90005);
+        hero.transform.position = new Vector3(10, 0, 0);
+        if (hero.isFacing)
+        {
+            hero.Flip();
+        }
+        Task cast = Task.Run(() => hero.GetComponent<Attack90005>().Skill4());
+        Assert.True(cast.Wait(5000));
+        Assert.Null(Game.Find("Skill4_90005(Clone)"));
     }
 }

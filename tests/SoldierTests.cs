@@ -214,4 +214,29 @@ public class SoldierTests
         Assert.Equal(1, gm.listPVPEnemy.Count(g => g == s.gameObject));
         Assert.DoesNotContain(s.gameObject, gm.listPVPPlayer);
     }
+
+    [Fact]
+    public void AUnitThatDiedUnderEffectsComesBackFromThePoolWithoutThem()
+    {
+        Commands game = Game.Start();
+        game.Run("scene pvp", "wait 1");
+        SoldierController s = Summon(EnumID.SoldierID.ID_61001, 8, 3);
+        game.Run("wait 0.1");
+        s.Lock(5);
+        s.Importal(5);
+        s.LifeSteal();
+        Game.Find("Hero90001").GetComponent<IHealth>().ApplyDamage(1e6f);
+        Assert.True(s.isDead);
+        game.Run("wait 2");
+        Assert.False(s.gameObject.activeSelf);
+
+        PlayerController foe = Game.Find("EnemyHero90004").GetComponent<PlayerController>();
+        Assert.Same(s.gameObject, GameManager.Instance.PoolSpawnSoldier(Scenes.Prefabs["Wolf90004"], new Vector3(3, 0, 0), Quaternion.identity, foe));
+        Assert.False(s.isLifeSteal);
+        s.iHealth.ApplyDamage(116);
+        Assert.True(s.currentHp < s.hp);
+        float x = s.transform.position.x;
+        game.Run("wait 1");
+        Assert.NotEqual(x, s.transform.position.x);
+    }
 }
