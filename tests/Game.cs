@@ -122,10 +122,7 @@ public static class Game
     /// <summary>Runs body with every WWW request answered by answer (status and body) from a loopback port.</summary>
     public static void WithServer(Func<HttpListenerRequest, (int status, string body)> answer, Action body)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -178,16 +175,23 @@ public static class Game
         return output.ToString();
     }
 
+    /// <summary>A loopback port that nothing listens on.</summary>
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     static void StartServer()
     {
         if (server != null && !server.HasExited)
         {
             return;
         }
-        TcpListener probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         string dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
         server = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port)
         {

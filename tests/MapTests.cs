@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,10 +12,7 @@ public class MapTests
     /// <summary>Runs body with the game talking to its own server stand-in that reports this PVP version and state.</summary>
     static void WithPvpServer(string version, string open, Action body)
     {
-        TcpListener probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Game.FreePort();
         string dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
         using Process server = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port + " " + version + " " + open)
         {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Http;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -118,19 +117,9 @@ public class ServerTests
     public void AFailedSignInShowsAPopupAndStaysOnTheMenu()
     {
         Commands game = Game.Start();
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            game.Run("tap BtnGoogle LoginWithGoogle", "tap BtnFacebook LoginWithFacebook", "wait 0.2");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("[Popup] Login Failed: Please check your connection and try again!", output.ToString());
-        Assert.Contains("[Popup] Login Failed: Please login to sync other devices!", output.ToString());
+        string output = Game.Printed(() => game.Run("tap BtnGoogle LoginWithGoogle", "tap BtnFacebook LoginWithFacebook", "wait 0.2"));
+        Assert.Contains("[Popup] Login Failed: Please check your connection and try again!", output);
+        Assert.Contains("[Popup] Login Failed: Please login to sync other devices!", output);
         Assert.Equal("menu", SceneManager.GetActiveScene().name);
         Assert.Equal(0, PlayerPrefs.GetInt("login"));
         Assert.Null(Game.Find("LoginLoading"));
