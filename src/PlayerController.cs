@@ -167,15 +167,15 @@ public class PlayerController : SoldierBase
         {
             switch (seedPrefs.type)
             {
-                case 0:
+                case (int)EnumID.SeedID.ATK:
                     atk += seedPrefs.level * 2;
                     atkMin += seedPrefs.level * 2;
                     atkMax += seedPrefs.level * 2;
                     break;
-                case 1:
+                case (int)EnumID.SeedID.ARMOR:
                     def += seedPrefs.level;
                     break;
-                case 2:
+                case (int)EnumID.SeedID.HP:
                     hp += seedPrefs.level * 24;
                     break;
             }
@@ -374,7 +374,7 @@ public class PlayerController : SoldierBase
                         // The break right after this trigger keeps i fixed for this frame's loop,
                         // so the captured i still names this skill when the callback later resets
                         // its cooldown.
-                        data.Add("action", new Action<int>(_indexSkill => { coutdownSkill[i] = skillable[i].cooldown; }));
+                        data.Add("action", new Action<int>(cooldown => { coutdownSkill[i] = skillable[i].cooldown; }));
                         EventManager.TriggerEvent(EventID.Player.SKILL + string.Empty + selfID, data);
                         break;
                     }
@@ -706,43 +706,40 @@ public class PlayerController : SoldierBase
     /// </summary>
     public bool RaycastChecking()
     {
-        bool flag = false;
+        bool targetInRange = false;
         Vector2 rayDirection = !isFacing ? Vector2.right : -Vector2.right;
 
-        bool checkRaycast = false;
-        GameObject listObj = null;
+        GameObject lastFound = null;
         var cols = Physics2D.OverlapCircleAll(this.transform.position, atkRange * 1.1f, targetLayerMask);
         foreach (var col in cols)
         {
-            listObj = col.gameObject;
+            lastFound = col.gameObject;
             if (col.gameObject == target)
             {
                 if (rayDirection == Vector2.right && col.gameObject.transform.position.x >= transform.position.x ||
                     rayDirection == -Vector2.right && col.gameObject.transform.position.x <= transform.position.x)
                 {
-                    flag = true;
-                    checkRaycast = true;
+                    targetInRange = true;
                     break;
                 }
                 else
                 {
                     Flip();
-                    flag = true;
-                    checkRaycast = true;
+                    targetInRange = true;
                     break;
                 }
             }
         }
 
-        if (!checkRaycast)
+        if (!targetInRange)
         {
-            if (listObj != null)
+            if (lastFound != null)
             {
-                target = listObj;
+                target = lastFound;
             }
         }
 
-        return flag;
+        return targetInRange;
     }
 
     bool CircleRaycastChecking
@@ -827,7 +824,7 @@ public class PlayerController : SoldierBase
         if (target != null)
         {
             TargetableObject(target);
-            if ((GameStatic.isPVPMode))
+            if (GameStatic.isPVPMode)
             {
                 if (PVPController.isStart)
                 {
@@ -999,7 +996,7 @@ public class PlayerController : SoldierBase
 
     private void AttackState()
     {
-        if ((GameStatic.isPVPMode))
+        if (GameStatic.isPVPMode)
         {
             if (target != null)
             {
@@ -1319,14 +1316,14 @@ public class PlayerController : SoldierBase
                                 // the cooldown callback only when the skill actually fires in
                                 // range.
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1340,7 +1337,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -1357,14 +1354,14 @@ public class PlayerController : SoldierBase
                             if (typeSkill == 1 && !animator.GetBool("skill1bool"))
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1375,7 +1372,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -1402,14 +1399,14 @@ public class PlayerController : SoldierBase
                                 typeSkill == 2 && !animator.GetBool("skill2bool"))
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1420,7 +1417,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -1441,7 +1438,7 @@ public class PlayerController : SoldierBase
                             else
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                             }
 
                             if (action != null)
@@ -1457,14 +1454,14 @@ public class PlayerController : SoldierBase
                             if (typeSkill == 1 || typeSkill == 2 || typeSkill == 3)
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1475,7 +1472,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -1492,14 +1489,14 @@ public class PlayerController : SoldierBase
                             if (typeSkill == 3)
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1510,7 +1507,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -1527,14 +1524,14 @@ public class PlayerController : SoldierBase
                             if (typeSkill == 1 || typeSkill == 2)
                             {
                                 queueSkillAction.Clear();
-                                queueSkillAction.Enqueue(new Action(() =>
+                                queueSkillAction.Enqueue(() =>
                                 {
                                     AttackSkill(typeSkill, data);
                                     if (action != null)
                                     {
                                         action.Invoke(skillable[typeSkill - 1].cooldown);
                                     }
-                                }));
+                                });
                             }
                             else
                             {
@@ -1545,7 +1542,7 @@ public class PlayerController : SoldierBase
                                 else
                                 {
                                     queueSkillAction.Clear();
-                                    queueSkillAction.Enqueue(new Action(() => { AttackSkill(typeSkill, data); }));
+                                    queueSkillAction.Enqueue(() => { AttackSkill(typeSkill, data); });
                                 }
 
                                 if (action != null)
@@ -2150,17 +2147,13 @@ public class PlayerController : SoldierBase
         }));
     }
 
-    /// <summary>
-    /// The hp parameter hides the hp field inside this method, so each Blink callback heals by the
-    /// argument, not by max health.
-    /// </summary>
-    public override void RecoverHp(float time, float rate, int hp)
+    public override void RecoverHp(float time, float rate, int hpPerTick)
     {
         if (isDead || ctRecoverHp != null) return;
         objRecoverHp = PoolManager.instance.ReuseObject(gameManager.supportHpEffect, selfTransform.position, Quaternion.identity);
         objRecoverHp.transform.parent = this.selfTransform;
 
-        ctRecoverHp = StartCoroutine(CoroutineUtils.Blink(time, rate, boolValue => this.iHealth.AdditionHealth(hp), () =>
+        ctRecoverHp = StartCoroutine(CoroutineUtils.Blink(time, rate, boolValue => this.iHealth.AdditionHealth(hpPerTick), () =>
         {
             if (objRecoverHp != null)
             {
@@ -2203,9 +2196,7 @@ public class PlayerController : SoldierBase
         if (isDead) return;
         // Look-ahead is saved and restored, while max speed is restored to moveSpeed. Damage per
         // tick applies only when damagePer is positive.
-        float timeCur = animator.speed;
         float lookAgent = navAgent.lookAheadDistance;
-        float maxSpeed = navAgent.maxSpeed;
         isRope = true;
         navAgent.lookAheadDistance = 0f;
         navAgent.maxSpeed = 0f;

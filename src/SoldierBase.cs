@@ -72,7 +72,7 @@ public abstract class SoldierBase : MonoBehaviour, IEffect, IReusable
 
     public abstract void RecoverHp();
 
-    public abstract void RecoverHp(float time, float rate, int hp);
+    public abstract void RecoverHp(float time, float rate, int hpPerTick);
 
     public abstract void ArmorBreaking(float time);
 
@@ -90,7 +90,7 @@ public abstract class SoldierBase : MonoBehaviour, IEffect, IReusable
     {
     }
 
-    public virtual void Mist(int armor, float time)
+    public virtual void Mist(int armorBonus, float time)
     {
     }
 

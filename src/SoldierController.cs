@@ -750,7 +750,7 @@ public class SoldierController : SoldierBase
         // This is an overlap test, not a raycast. It returns true only when the target's own
         // collider lies within atkRange on the opposing layer, so a target whose collider sits on
         // another object never matches.
-        bool isRight = false;
+        bool targetInRange = false;
 
         Collider2D[] hitObjects = Physics2D.OverlapCircleAll(transform.position, atkRange, 1 << LayerMask.NameToLayer(_nameLayerMask));
 
@@ -758,12 +758,12 @@ public class SoldierController : SoldierBase
         {
             if (hitObjects[i].gameObject == target)
             {
-                isRight = true;
+                targetInRange = true;
                 break;
             }
         }
 
-        return isRight;
+        return targetInRange;
     }
 
     /// <summary>
@@ -1835,11 +1835,11 @@ public class SoldierController : SoldierBase
     /// <summary>
     /// Event Dead Complete: This is a event when dead animation finish. The game will harder this object after complete the animation.
     /// </summary>
-    protected virtual void EventDeadComplete(int hasPool)
+    protected virtual void EventDeadComplete(int destroyGameObject)
     {
         // This is called from the dead animation with an int. A value of 0 calls the inherited
         // Destroy(), and any other value destroys the GameObject.
-        if (hasPool == 0)
+        if (destroyGameObject == 0)
         {
             Destroy();
         }
@@ -2368,10 +2368,7 @@ public class SoldierController : SoldierBase
         }));
     }
 
-    /// <summary>
-    /// The hp parameter is the amount healed on each Blink callback, not the hp field.
-    /// </summary>
-    public override void RecoverHp(float time, float rate, int hp)
+    public override void RecoverHp(float time, float rate, int hpPerTick)
     {
         if (isDead || ctRecoverHp != null)
             return;
@@ -2381,7 +2378,7 @@ public class SoldierController : SoldierBase
 
         ctRecoverHp = StartCoroutine(CoroutineUtils.Blink(time, rate, bValue =>
         {
-            iHealth.AdditionHealth(hp);
+            iHealth.AdditionHealth(hpPerTick);
         }, () => {
             if (objRecoverHp != null)
             {
@@ -2395,16 +2392,16 @@ public class SoldierController : SoldierBase
         }));
     }
 
-    public override void Mist(int armor, float time)
+    public override void Mist(int armorBonus, float time)
     {
         if (isDead || ctMist != null)
             return;
 
-        // The armor parameter shadows the field, and the same amount is removed again at the end.
-        this.armor += armor;
+        // The same amount is removed again at the end.
+        armor += armorBonus;
 
         ctMist = StartCoroutine(CoroutineUtils.WaitSeconds(time, () => {
-            this.armor -= armor;
+            armor -= armorBonus;
             if (ctMist != null)
             {
                 ctMist = null;
