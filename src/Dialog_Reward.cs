@@ -191,11 +191,11 @@ public class Dialog_Reward : MonoBehaviour {
             int j = 0;
             while (j < 4)
             {
-                int randomBool = Random.Range(0, 5);
-                if (_slots[randomBool] != true)
+                int rewardType = Random.Range(0, 5);
+                if (_slots[rewardType] != true)
                 {
-                    _slots[randomBool] = true;
-                    _rewards[j] = randomBool;
+                    _slots[rewardType] = true;
+                    _rewards[j] = rewardType;
                     j += 1;
                 }
             }
@@ -694,12 +694,12 @@ public class Dialog_Reward : MonoBehaviour {
     /// <summary>
     /// 0.6 s matches the wait used before showing a prize on a single open.
     /// </summary>
-    IEnumerator WaitToOpen(int param1)
+    IEnumerator WaitToOpen(int cardIndex)
     {
         yield return new WaitForSeconds(0.6f);
 
-        _rewardObjs[param1].SetActive(true);
-        _txtObjs[param1].SetActive(true);
+        _rewardObjs[cardIndex].SetActive(true);
+        _txtObjs[cardIndex].SetActive(true);
     }
 
     void LockClickable()

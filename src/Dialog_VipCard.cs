@@ -61,7 +61,7 @@ public class Dialog_VipCard : MonoBehaviour
         CloseDialog();
     }
 
-    private void CloseDialogVIP(EventParam arg0)
+    private void CloseDialogVIP(EventParam param)
     {
         _sceneWidget.ReceiveFirstVip();
         _btnBuy.SetActive(false);

@@ -264,10 +264,9 @@ public class SceneWidget : MonoBehaviour
             {
                 if (time.Day != GameStatic.DayVIP.Day || time.Month != GameStatic.DayVIP.Month || time.Year != GameStatic.DayVIP.Year || time.Day != GameStatic.DayVipPurchase.Day || time.Month != GameStatic.DayVipPurchase.Month || time.Year != GameStatic.DayVipPurchase.Year)
                 {
-                    DateTime t = time;
                     // Whole days since the VIP purchase are taken off vipExpire. The card reward
                     // is granted only when at least one full day has passed.
-                    TimeSpan sp = t - GameStatic.DayVipPurchase;
+                    TimeSpan sp = time - GameStatic.DayVipPurchase;
                     GameStatic.vipExpire -= sp.Days;
                     this.VIPReward(sp.Days > 0);
                     DataManager.Instance.SaveDayVIP(time);
@@ -395,7 +394,7 @@ public class SceneWidget : MonoBehaviour
         if (param.data != null)
         {
             _curFlagPos = (Vector3)param.data;
-            var effect = Instantiate(effectFlag,_curFlagPos, Quaternion.identity);
+            Instantiate(effectFlag,_curFlagPos, Quaternion.identity);
             mainCamera.transform.position = new Vector3(Mathf.Clamp(_curFlagPos.x - 1.25f, minValue, maxValue), 0, -10);
 
         }
@@ -461,10 +460,10 @@ public class SceneWidget : MonoBehaviour
                 return;
             }
         }
-        int _t = 0;
-        // A VIP level uses four slots. An active card adds one slot at the front and _t shifts the
-        // others by one. Example: VIP 3 with a card gives 5 slots, with the card at 0 and diamonds
-        // at 1.
+        int _firstSlot = 0;
+        // A VIP level uses four slots. An active card adds one slot at the front and _firstSlot
+        // shifts the others by one. Example: VIP 3 with a card gives 5 slots, with the card at 0
+        // and diamonds at 1.
         int _count = 4;
         if (GameStatic.Vip <= 0)
         {
@@ -472,7 +471,7 @@ public class SceneWidget : MonoBehaviour
         }
         if (GameStatic.vipExpire > 0 && isCard)
         {
-            _t = 1;
+            _firstSlot = 1;
             _count++;
         }
         GameStruct.CardRerward[] _rewards = new GameStruct.CardRerward[_count];
@@ -484,63 +483,63 @@ public class SceneWidget : MonoBehaviour
         switch (GameStatic.Vip)
         {
             case 1:
-                _rewards[_t] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 30);
+                _rewards[_firstSlot] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 30);
                 GameStatic.Diamond += 30;
                 // The random index picks both the icon and the HeroPrefs entry. heroSouls must
                 // list heroes in HeroPrefs order.
                 int _indexHero = UnityEngine.Random.Range(0, this.heroSouls.Length);
-                _rewards[1+_t] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero], 1);
+                _rewards[1+_firstSlot] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero], 1);
                 GameStatic.HeroPrefs[_indexHero].Soul++;
-                _rewards[2+_t] = new GameStruct.CardRerward(3, "Skill Potion", this.potion, 5);
+                _rewards[2+_firstSlot] = new GameStruct.CardRerward(3, "Skill Potion", this.potion, 5);
                 GameStatic.Potion += 5;
                 break;
             case 2:
-                _rewards[_t] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 50);
+                _rewards[_firstSlot] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 50);
                 GameStatic.Diamond += 50;
                 int _indexHero2 = UnityEngine.Random.Range(0, this.heroSouls.Length);
-                _rewards[1+_t] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero2], 1);
+                _rewards[1+_firstSlot] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero2], 1);
                 GameStatic.HeroPrefs[_indexHero2].Soul++;
-                _rewards[2+_t] = new GameStruct.CardRerward(3, "Skill Potion", this.potion, 10);
+                _rewards[2+_firstSlot] = new GameStruct.CardRerward(3, "Skill Potion", this.potion, 10);
                 GameStatic.Potion += 10;
                 break;
             case 3:
-                _rewards[_t] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 80);
+                _rewards[_firstSlot] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 80);
                 GameStatic.Diamond += 80;
                 int _indexHero3 = UnityEngine.Random.Range(0, this.heroSouls.Length);
-                _rewards[1+_t] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero3], 1);
+                _rewards[1+_firstSlot] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero3], 1);
                 GameStatic.HeroPrefs[_indexHero3].Soul++;
                 // summonSouls must follow SoldierPrefs order for the same reason.
                 int _indexSoldier = UnityEngine.Random.Range(0, this.summonSouls.Length);
-                _rewards[2+_t] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier], 20);
-                GameStatic.SoldierPrefs[(int)_indexSoldier].Soul += 20;
-                _rewards[3+_t] = new GameStruct.CardRerward(6, "Zereg", this.dragon, 1);
+                _rewards[2+_firstSlot] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier], 20);
+                GameStatic.SoldierPrefs[_indexSoldier].Soul += 20;
+                _rewards[3+_firstSlot] = new GameStruct.CardRerward(6, "Zereg", this.dragon, 1);
                 GameStatic.HeroPrefs[(int)EnumID.HeroID.DRAGON].Unlock = 1;
                 break;
             case 4:
-                _rewards[_t] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 150);
+                _rewards[_firstSlot] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 150);
                 GameStatic.Diamond += 150;
                 int _indexHero4 = UnityEngine.Random.Range(0, heroSouls.Length);
-                _rewards[1+_t] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero4], 2);
+                _rewards[1+_firstSlot] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero4], 2);
                 GameStatic.HeroPrefs[_indexHero4].Soul += 2;
                 int _indexSoldier2 = UnityEngine.Random.Range(0, this.summonSouls.Length);
-                _rewards[2+_t] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier2], 40);
-                GameStatic.SoldierPrefs[(int)_indexSoldier2].Soul += 40;
+                _rewards[2+_firstSlot] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier2], 40);
+                GameStatic.SoldierPrefs[_indexSoldier2].Soul += 40;
                 // jewels must follow SeedPrefs order for the same reason.
                 int _indexJewels = UnityEngine.Random.Range(0, this.jewels.Length);
-                _rewards[3+_t] = new GameStruct.CardRerward(2, "Runes", this.jewels[_indexJewels], 20);
+                _rewards[3+_firstSlot] = new GameStruct.CardRerward(2, "Runes", this.jewels[_indexJewels], 20);
                 GameStatic.SeedPrefs[_indexJewels].seed += 20;
                 break;
             case 5:
-                _rewards[_t] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 250);
+                _rewards[_firstSlot] = new GameStruct.CardRerward(0, "Diamond", this.diamond, 250);
                 GameStatic.Diamond += 250;
                 int _indexHero5 = UnityEngine.Random.Range(0, this.heroSouls.Length);
-                _rewards[1+_t] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero5], 3);
+                _rewards[1+_firstSlot] = new GameStruct.CardRerward(5, "Hero Soul", this.heroSouls[_indexHero5], 3);
                 GameStatic.HeroPrefs[_indexHero5].Soul += 3;
                 int _indexSoldier3 = UnityEngine.Random.Range(0, summonSouls.Length);
-                _rewards[2+_t] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier3], 60);
-                GameStatic.SoldierPrefs[(int)_indexSoldier3].Soul += 60;
+                _rewards[2+_firstSlot] = new GameStruct.CardRerward(4, "Soldier Soul", this.summonSouls[_indexSoldier3], 60);
+                GameStatic.SoldierPrefs[_indexSoldier3].Soul += 60;
                 int _indexJewels2 = UnityEngine.Random.Range(0, this.jewels.Length);
-                _rewards[3+_t] = new GameStruct.CardRerward(2, "Runes", this.jewels[_indexJewels2], 50);
+                _rewards[3+_firstSlot] = new GameStruct.CardRerward(2, "Runes", this.jewels[_indexJewels2], 50);
                 GameStatic.SeedPrefs[_indexJewels2].seed += 50;
                 break;
         }
