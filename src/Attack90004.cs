@@ -151,13 +151,12 @@ public class Attack90004 : PlayerAttackBase
     public override void Skill2()
     {
         SoundManager.Play("90004Skill2SFX");
-        Vector2 direction = !player.isFacing ? Vector2.right : -Vector2.right;
         for (int i = 2, j = -2; j < 10 && i > 0; j++)
         {
             Vector3 spawnPos = player.selfTransform.position + new Vector3(0.1f * (player.isFacing ? 1 : -1), j * 0.3f, 0);
             if (player.navAgent.map.PointIsValid(spawnPos))
             {
-                GameObject go = GameManager.Instance.PoolSpawnSoldier(skill2Prefab, spawnPos, Quaternion.identity, player);
+                GameManager.Instance.PoolSpawnSoldier(skill2Prefab, spawnPos, Quaternion.identity, player);
                 // i counts down only on a successful spawn. It ends the loop once two are placed.
                 i--;
             }

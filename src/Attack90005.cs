@@ -52,8 +52,8 @@ public class Attack90005 : PlayerAttackBase
         {
             if (player.target && player._soldierBase && player.RaycastChecking())
             {
-                GameObject arrow = PoolManager.instance.ReuseObject(firePrefab, atk1Pos.position, Quaternion.identity);
-                BulletBase bulletBase = arrow.GetComponent<BulletBase>();
+                GameObject fire = PoolManager.instance.ReuseObject(firePrefab, atk1Pos.position, Quaternion.identity);
+                BulletBase bulletBase = fire.GetComponent<BulletBase>();
                 bulletBase.id = (int)player.selfID;
                 bulletBase.GetComponent<Fire__90005>()._player = player;
                 // Damage is rolled now, at launch, not when the projectile lands.
@@ -65,8 +65,8 @@ public class Attack90005 : PlayerAttackBase
         {
             if (player.target && player.monsterBase && player.RaycastChecking())
             {
-                GameObject arrow = PoolManager.instance.ReuseObject(firePrefab, atk1Pos.position, Quaternion.identity);
-                BulletBase bulletBase = arrow.GetComponent<BulletBase>();
+                GameObject fire = PoolManager.instance.ReuseObject(firePrefab, atk1Pos.position, Quaternion.identity);
+                BulletBase bulletBase = fire.GetComponent<BulletBase>();
                 bulletBase.id = (int)player.selfID;
                 bulletBase.GetComponent<Fire__90005>()._player = player;
                 bulletBase.damage = UnityEngine.Random.Range(player.atkMin, player.atkMax);
@@ -84,8 +84,8 @@ public class Attack90005 : PlayerAttackBase
         {
             if (player.target && player._soldierBase && player.RaycastChecking())
             {
-                GameObject arrow = PoolManager.instance.ReuseObject(firePrefab, atk2Pos.position, Quaternion.identity);
-                BulletBase bulletBase = arrow.GetComponent<BulletBase>();
+                GameObject fire = PoolManager.instance.ReuseObject(firePrefab, atk2Pos.position, Quaternion.identity);
+                BulletBase bulletBase = fire.GetComponent<BulletBase>();
                 bulletBase.id = (int)player.selfID;
                 bulletBase.GetComponent<Fire__90005>()._player = player;
                 bulletBase.damage = UnityEngine.Random.Range(player.atkMin, player.atkMax);
@@ -96,8 +96,8 @@ public class Attack90005 : PlayerAttackBase
         {
             if (player.target && player.monsterBase && player.RaycastChecking())
             {
-                GameObject arrow = PoolManager.instance.ReuseObject(firePrefab, atk2Pos.position, Quaternion.identity);
-                BulletBase bulletBase = arrow.GetComponent<BulletBase>();
+                GameObject fire = PoolManager.instance.ReuseObject(firePrefab, atk2Pos.position, Quaternion.identity);
+                BulletBase bulletBase = fire.GetComponent<BulletBase>();
                 bulletBase.id = (int)player.selfID;
                 bulletBase.GetComponent<Fire__90005>()._player = player;
                 bulletBase.damage = UnityEngine.Random.Range(player.atkMin, player.atkMax);

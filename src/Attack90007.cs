@@ -158,7 +158,7 @@ public class Attack90007 : PlayerAttackBase
     {
         base.Skill3();
         SoundManager.Play("90007Skill3SFX");
-        var effectSkin = PoolManager.instance.ReuseObject(skill3Prefab, player.selfTransform.position, Quaternion.identity);
+        PoolManager.instance.ReuseObject(skill3Prefab, player.selfTransform.position, Quaternion.identity);
         Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)player.centerPivot.position, player.lookRange, player.selfLayerMask);
         foreach (Collider2D hit in hits)
         {

@@ -21,20 +21,19 @@ public class BulletLauncher : MonoBehaviour, IReusable
     }
 
     /// <summary>
-    /// Here from holds the target. The arc passes through a point raised a quarter of the
-    /// horizontal distance above the midpoint: (0,0) to (8,0) goes through (4,2).
+    /// The arc passes through a point raised a quarter of the horizontal distance above the
+    /// midpoint: (0,0) to (8,0) goes through (4,2).
     /// </summary>
-    public void CurveLaunch(Vector3 _from, Vector3 to)
+    public void CurveLaunch(Vector3 from, Vector3 to)
     {
-        Vector3 from = to;
-        Vector3 to1 = (_from + to) / 2;
-        float highHeight = Mathf.Abs(to.x - _from.x);
+        Vector3 peak = (from + to) / 2;
+        float distance = Mathf.Abs(to.x - from.x);
 
-        to1 = new Vector3(to1.x, to1.y + highHeight / 4, 0);
+        peak = new Vector3(peak.x, peak.y + distance / 4, 0);
 
-        path[0] = _from;
-        path[1] = to1;
-        path[2] = from;
+        path[0] = from;
+        path[1] = peak;
+        path[2] = to;
 
         transform.position = path[0];
         // The tween is speed-based, so 5 is units per second, not a duration.

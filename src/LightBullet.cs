@@ -83,11 +83,11 @@ public class LightBullet : BulletBase, IReusable
                 {
                     if (hit[i].CompareTag("Soldier"))
                     {
-                        IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                        if (health2 != null)
+                        IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                        if (health != null)
                         {
                             DestroyExplode();
-                            health2.ApplyDamage(id, damage);
+                            health.ApplyDamage(id, damage);
                         }
                     }
                 }
@@ -95,11 +95,11 @@ public class LightBullet : BulletBase, IReusable
                 {
                     if (hit[i].CompareTag("Monster"))
                     {
-                        IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                        if (health2 != null)
+                        IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                        if (health != null)
                         {
                             DestroyExplode();
-                            health2.ApplyDamage(id, damage);
+                            health.ApplyDamage(id, damage);
                         }
                     }
                 }
@@ -108,23 +108,23 @@ public class LightBullet : BulletBase, IReusable
             {
                 if (hit[i].CompareTag("Monster"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         DestroyExplode();
-                        health2.ApplyDamage(id, damage);
+                        health.ApplyDamage(id, damage);
                     }
                 }
 
                 //Nha chinh kẻ địch
                 if (hit[i].CompareTag("CampB"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         DestroyExplode();
                         // Camp hits pass no id, so they are never attributed to an attacker.
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }

@@ -108,14 +108,14 @@ public class MonsterBullet : BulletBase, IReusable
                 //Lính địch
                 if (hit[i].CompareTag("Soldier"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                         // Slow applies only to non-tower units, and such a unit must carry an
                         // IEffect.
                         if (timeSlow && hit[i].gameObject.GetComponent<SoldierBase>() != null)
@@ -132,14 +132,14 @@ public class MonsterBullet : BulletBase, IReusable
                 {
                     // Camp health sits on the parent of the tagged collider, so that collider must
                     // have a parent.
-                    IHealth health2 = hit[i].gameObject.transform.parent.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.transform.parent.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }
@@ -147,14 +147,14 @@ public class MonsterBullet : BulletBase, IReusable
             {
                 if (hit[i].CompareTag("Monster"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                         if (timeSlow && hit[i].gameObject.GetComponent<MonsterBase>() != null)
                         {
                             if (!hit[i].gameObject.GetComponent<MonsterBase>().isTower)
@@ -167,14 +167,14 @@ public class MonsterBullet : BulletBase, IReusable
                 //Nha chinh kẻ địch
                 if (hit[i].CompareTag("CampB"))
                 {
-                    IHealth health2 = hit[i].gameObject.transform.parent.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.transform.parent.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }

@@ -92,8 +92,8 @@ public class SoldierBullet : BulletBase, IReusable
                 //Lính địch
                 if (hit[i].CompareTag("Soldier"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         // Any launch callback makes each hit also spawn an explosion at the
                         // target.
@@ -101,7 +101,7 @@ public class SoldierBullet : BulletBase, IReusable
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(id, damage);
+                        health.ApplyDamage(id, damage);
                     }
                 }
             }
@@ -111,14 +111,14 @@ public class SoldierBullet : BulletBase, IReusable
                 //Quai vat
                 if (hit[i].CompareTag("Monster"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(id, damage);
+                        health.ApplyDamage(id, damage);
                     }
                 }
 
@@ -126,14 +126,14 @@ public class SoldierBullet : BulletBase, IReusable
                 if (hit[i].CompareTag("CampB"))
                 {
                     // Here camp health is on the tagged collider itself, and camp hits pass no id.
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
                         if (callback != null)
                         {
                             GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                         }
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }

@@ -59,10 +59,10 @@ public class TowerB2Bullet : BulletBase, IReusable
                 //Lính địch
                 if (hit[i].CompareTag("Soldier"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }
@@ -86,10 +86,10 @@ public class TowerB2Bullet : BulletBase, IReusable
                 //Lính địch
                 if (hit[i].CompareTag("Soldier"))
                 {
-                    IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                    if (health2 != null)
+                    IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                    if (health != null)
                     {
-                        health2.ApplyDamage(damage);
+                        health.ApplyDamage(damage);
                     }
                 }
             }

@@ -87,15 +87,15 @@ public class TowerBullet : BulletBase, IReusable
             //Quai vat
             if (hit[i].CompareTag("Monster"))
             {
-                IHealth health2 = hit[i].gameObject.GetComponent<IHealth>();
-                if (health2 != null)
+                IHealth health = hit[i].gameObject.GetComponent<IHealth>();
+                if (health != null)
                 {
                     // Any launch callback makes each hit also spawn an explosion at the target.
                     if (callback != null)
                     {
                         GameManager.Instance.addExplosive(hit[i].gameObject.transform.position);
                     }
-                    health2.ApplyDamage(id, damage);
+                    health.ApplyDamage(id, damage);
                 }
             }
         }
