@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 10 (settings), 11 (VIP card), 13 (achievements), 14 (soldier icon), 15 (PVP opponent card), 16 (toast).
+// Settings, the VIP card, achievements, the soldier icon, the PVP opponent card and the toast.
 public class DialogTests
 {
     static string TextOf(string name) => Game.Find(name).GetComponent<Text>().text;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3 (event bus) and 4 (stat formulas, world-to-canvas).
+// The event bus, the stat formulas and world-to-canvas.
 public class EventAndFormulaTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 8 (world map) and 9 (stage buttons): flag and boss states, VIP days and rewards, the daily reset, PVP entry.
+// The world map and its stage buttons: flag and boss states, VIP days and rewards, the daily reset, PVP entry.
 public class MapTests
 {
     /// <summary>Runs body with the game talking to its own server stand-in that reports this PVP version and state.</summary>

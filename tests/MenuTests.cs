@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 5: the menu's toggles, login dialog and Start; job 6's guest path.
+// The menu's toggles, login dialog and Start; the guest sign-in.
 public class MenuTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using Xunit;
 
-// Job 7: in-app purchases through the store's callbacks.
+// In-app purchases through the store's callbacks.
 public class PurchaseTests
 {
     /// <summary>The store reports a purchase of the product with its receipt accepted or refused; returns the console output.</summary>

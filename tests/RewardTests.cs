@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 12: the stage reward cards.
+// The stage reward cards.
 public class RewardTests
 {
     /// <summary>Card n (1-4): the prize it showed, its amount, and the player's figure for that prize.</summary>

@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// Job 1: the local save, written on a first launch, on entering a stage scene, on pause and on quit.
+// The local save, written on a first launch, on entering a stage scene, on pause and on quit.
 public class SaveTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 2 (cloud save, PVP formation, battles) and 6 (sign-in) against the game's server stand-in.
+// Cloud save, PVP formation, battles and sign-in against the game's server stand-in.
 public class ServerTests
 {
     /// <summary>What the server stand-in answers on a route.</summary>
