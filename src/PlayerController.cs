@@ -2196,7 +2196,7 @@ public class PlayerController : SoldierBase
         if (isDead) return;
         // Look-ahead is saved and restored, while max speed is restored to moveSpeed. Damage per
         // tick applies only when damagePer is positive.
-        float lookAgent = navAgent.lookAheadDistance;
+        float lookAhead = navAgent.lookAheadDistance;
         isRope = true;
         navAgent.lookAheadDistance = 0f;
         navAgent.maxSpeed = 0f;
@@ -2211,7 +2211,7 @@ public class PlayerController : SoldierBase
         }, () =>
         {
             isRope = false;
-            navAgent.lookAheadDistance = lookAgent;
+            navAgent.lookAheadDistance = lookAhead;
             navAgent.maxSpeed = moveSpeed;
             ctRope = null;
         }));
